@@ -1,0 +1,12 @@
+namespace MelbeNor.Models
+{
+    public class FavoriteCheck
+    {
+        public bool IsFavorite { get; set; }
+        public int FavoriteId { get; set; }
+
+        public FavoriteCheck()
+        {
+        }
+    }
+}
