@@ -1,4 +1,3 @@
-using MelbeNor.DataServices;
 using SQLite;
 using System;
 

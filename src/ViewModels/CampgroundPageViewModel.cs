@@ -1,7 +1,6 @@
 using MelbeNor.Helpers;
 using MelbeNor.Models;
 using MelbeNor.Views;
-using Plugin.FirebasePushNotification;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -13,6 +13,7 @@ namespace MelbeNor.Views
         {
             InitializeComponent();
             BindingContext = new RentalAccommodationsPageViewModel(Navigation, this);
+            lvCampgrounds.ItemTemplate = new DataTemplate(new ap().LoadDataTemplate);
         }
 
         protected override bool OnBackButtonPressed()

@@ -10,6 +10,10 @@ namespace MelbeNor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StatePage : ContentPage
     {
+        ListView lvCampgrounds;
+        CustomPicker ddlCities, ddlSort;
+        Button btnApply, btnCancel;
+
         public StatePage(int stateId, string stateName)
         {
             InitializeComponent();

@@ -11,13 +11,12 @@ using Xamarin.Forms.Xaml;
 
 namespace MelbeNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TripRoutingPage : ContentPage
     {
-        public TripRoutingPage()
-        {
-            InitializeComponent();
-        }
+        CustomEntry txtFrom, txtTo, txtDistanceRadius;
+        CustomEditor edAdditionalStops;
+        ListView lvCampgrounds;
+        Button btnSave, btnCancel;
 
         private void InitializeComponent()
         {
@@ -65,13 +64,13 @@ namespace MelbeNor.Views
 
             optionsLayout.Children.Add(new Label { Text = "From", FontSize = 16, TextColor = Color.Black });
             txtFrom = new CustomEntry { Placeholder = "Atlanta, GA", FontSize = 16 };
-            txtFrom.SetBinding(Entry.TextProperty, "From");
+            txtFrom.SetBinding(CustomEntry.TextProperty, "From");
             txtFrom.Style = (Style)appResources["CustomEntryStyle"];
             optionsLayout.Children.Add(new Frame { Style = (Style)appResources["CustomEntryFrameStyle"], Content = txtFrom });
 
             optionsLayout.Children.Add(new Label { Text = "To", FontSize = 16, TextColor = Color.Black });
             txtTo = new CustomEntry { Placeholder = "Houston, TX", FontSize = 16 };
-            txtTo.SetBinding(Entry.TextProperty, "To");
+            txtTo.SetBinding(CustomEntry.TextProperty, "To");
             txtTo.Style = (Style)appResources["CustomEntryStyle"];
             optionsLayout.Children.Add(new Frame { Style = (Style)appResources["CustomEntryFrameStyle"], Content = txtTo });
 
@@ -92,7 +91,7 @@ namespace MelbeNor.Views
                 Margin = new Thickness(0, 0, 0, 10)
             };
             txtDistanceRadius = new CustomEntry { Placeholder = "How many miles from your route?", FontSize = 16 };
-            txtDistanceRadius.SetBinding(Entry.TextProperty, "DistanceRadius");
+            txtDistanceRadius.SetBinding(CustomEntry.TextProperty, "DistanceRadius");
             txtDistanceRadius.Style = (Style)appResources["CustomEntryStyle"];
             txtDistanceRadius.SetBinding(IsEnabledProperty, "IsDistanceRadiusEnabled");
             txtDistanceRadius.Keyboard = Keyboard.Numeric;
@@ -148,7 +147,7 @@ namespace MelbeNor.Views
             directionsListView.HasUnevenRows = true;
             directionsListView.SetBinding(ListView.ItemsSourceProperty, "Directions");
             directionsListView.SelectionMode = ListViewSelectionMode.None;
-            directionsListView.ItemTemplate = new DataTemplate(new DirectionItemTemplate { root = this }.LoadDataTemplate);
+            directionsListView.ItemTemplate = CreateRouteStepTemplate();
             successLayout.Children.Add(directionsListView);
 
             var saveRouteFrame = new CustomFrame
@@ -175,7 +174,7 @@ namespace MelbeNor.Views
             titleLayout.Children.Add(titleHeaderLayout);
 
             var titleEntry = new CustomEntry();
-            titleEntry.SetBinding(Entry.TextProperty, "TripTitle");
+            titleEntry.SetBinding(CustomEntry.TextProperty, "TripTitle");
             titleEntry.FontSize = 16;
             titleEntry.Style = (Style)appResources["CustomEntryStyle"];
             titleLayout.Children.Add(new Frame { Style = (Style)appResources["CustomEntryFrameStyle"], Content = titleEntry });
@@ -195,7 +194,7 @@ namespace MelbeNor.Views
             descriptionLayout.Children.Add(descriptionHeaderLayout);
 
             var descriptionEntry = new CustomEntry();
-            descriptionEntry.SetBinding(Entry.TextProperty, "TripDescription");
+            descriptionEntry.SetBinding(CustomEntry.TextProperty, "TripDescription");
             descriptionEntry.FontSize = 16;
             descriptionEntry.Style = (Style)appResources["CustomEntryStyle"];
             descriptionLayout.Children.Add(new Frame { Style = (Style)appResources["CustomEntryFrameStyle"], Content = descriptionEntry });
@@ -320,18 +319,6 @@ namespace MelbeNor.Views
             });
 
             Content = stateGrid;
-        }
-
-        private void lvCampgrounds_ItemSelected(object sender, SelectedItemChangedEventArgs e)
-        {
-            if (e.SelectedItem == null)
-                return;
-
-            Device.BeginInvokeOnMainThread(async () =>
-            {
-                var campground = (Campground)e.SelectedItem;
-                var result = await Navigation.ShowPopupAsync(new CampgroundInfoPopup(campground));
-            });
         }
     }
 }

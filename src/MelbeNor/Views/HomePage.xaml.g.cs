@@ -9,6 +9,8 @@ namespace MelbeNor.Views
     {
         private sealed partial class FeaturedLocationTemplate
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var parentView = new StackLayout

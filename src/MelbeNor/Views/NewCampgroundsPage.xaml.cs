@@ -7,37 +7,8 @@ using MelbeNor.ViewModels;
 
 namespace MelbeNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewCampgroundsPage : ContentPage
     {
-        public NewCampgroundsPage()
-        {
-            InitializeComponent();
-            BindableRadioGroup.AssignButtons(PABtn, PABlueBtn);
-        }
-
-        bool FirstLoad = false;
-        protected override void OnAppearing()
-        {
-            if (!FirstLoad)
-            {
-                FirstLoad = true;
-                SearchView.IsVisible = false;
-                SearchCancelText.IsVisible = false;
-
-                VM.SearchText = SearchBar.Text;
-                VM.DefaultView = usePABlue && ShowPaBlueOption.Value ? 1 : 0;
-                VM.PABlue = usePABlue;
-            }else if (ResetToDefaultOnReload){
-                FilterCampgrounds();
-            }
-
-            if (IsAndroid && !VM.NewLocationFound)
-                RefreshLocation();
-
-            base.OnAppearing();
-        }
-
         // Row template of the campground list.
         private sealed class CampgroundCellTemplate
         {

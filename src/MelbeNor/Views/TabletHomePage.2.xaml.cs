@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MelbeNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TabletHomePage : ContentPage
     {
         private DataTemplate CreateFeaturedLocationTemplate()
@@ -14,7 +13,7 @@ namespace MelbeNor.Views
             {
                 var tapGesture = new TapGestureRecognizer();
                 tapGesture.SetBinding(TapGestureRecognizer.CommandProperty,
-                    new Binding("BindingContext.FeaturedLocationTappedCommand", source: cvFeaturedLocations2));
+                    new Binding("BindingContext.FeaturedLocationTappedCommand", source: cvFeaturedLocations));
                 tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, "NavigatePage");
 
                 var image = new CachedImage

@@ -1,4 +1,5 @@
 using MelbeNor.Controls;
+using MelbeNor.ViewModels;
 using Xamarin.Forms;
 
 namespace MelbeNor.Views
@@ -8,6 +9,8 @@ namespace MelbeNor.Views
         public HomePage()
         {
             InitializeComponent();
+            BindingContext = new HomePageViewModel(Navigation, this);
+            cvFeaturedLocations2.ItemTemplate = new DataTemplate(new FeaturedLocationTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
 
             var newCampgroundDataTemplate = new DataTemplate(() =>
             {

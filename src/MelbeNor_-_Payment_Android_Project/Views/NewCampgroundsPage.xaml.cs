@@ -23,6 +23,7 @@ namespace MelbeNor.Views
 
             // This is the combined viewmodel
             BindingContext = new NewCampgroundsPageViewModel(Navigation, this);
+            lvCampgrounds.ItemTemplate = new DataTemplate(new CampgroundCellTemplate(this).LoadDataTemplate);
         }
 
         protected override bool OnBackButtonPressed()

@@ -1,4 +1,5 @@
 using FFImageLoading.Forms;
+using MelbeNor.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -10,6 +11,10 @@ namespace MelbeNor.Views
         public TabletHomePage()
         {
             InitializeComponent();
+            BindingContext = new HomePageViewModel(Navigation, this);
+            cvHomeCards.ItemTemplate = new DataTemplate(LoadHomeCardTemplate);
+            cvFeaturedLocations.ItemTemplate = CreateFeaturedLocationTemplate();
+            cvNewCampgrounds.ItemTemplate = new DataTemplate(new ba { parentValues = new object[] { this } }.LoadDataTemplate);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace MelbeNor.Views
         public CampgroundPage(int idNumber)
         {
             InitializeComponent();
+            lvAmenities.ItemTemplate = CreateItemTemplate();
 
             BindingContext = new CampgroundPageViewModel(Navigation, this, idNumber);
         }

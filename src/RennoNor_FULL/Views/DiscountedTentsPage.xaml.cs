@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using MelbeNor.ViewModels;
 using Xamarin.Forms.Maps;
 using MelbeNor.Models;
-using MelbeNor.DataModel;
 using MelbeNor.Controls;
 using Xamarin.CommunityToolkit.Converters;
 using Xamarin.CommunityToolkit.UI.Views;
@@ -12,12 +11,10 @@ namespace MelbeNor.Views
 {
     public partial class DiscountedTentsPage : ContentPage
     {
-        public DiscountedTentsPage(ObservableCollection<ProductPack> productPacks, ObservableCollection<State> states, ObservableCollection<Country> countries)
-        {
-            InitializeComponent();
-
-            this.BindingContext = DiscountedTentsViewModel.GetInstance(productPacks, states, countries);
-        }
+        ListView lvCampgrounds;
+        CustomPicker ddlCountries, ddlStates, ddlSort;
+        Button btnApply, btnCancel;
+        DiscountedTentsPageViewModel theViewModel;
 
         private void InitializeComponent()
         {
@@ -306,7 +303,7 @@ namespace MelbeNor.Views
         {
             base.OnBindingContextChanged();
 
-            theViewModel = (DiscountedTentsViewModel)BindingContext;
+            theViewModel = (DiscountedTentsPageViewModel)BindingContext;
 
             if (theViewModel != null)
             {
@@ -314,12 +311,10 @@ namespace MelbeNor.Views
             }
         }
 
-        private void lvCampgrounds_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        // The list shows no selection when the page comes back from a campground.
+        private void SetPageState()
         {
-            if (lvCampgrounds.SelectedItem != null && theViewModel.CurrentState == LayoutState.Loading)
-            {
-                theViewModel.CustomState = "Detail";
-            }
+            lvCampgrounds.SelectedItem = null;
         }
     }
 }

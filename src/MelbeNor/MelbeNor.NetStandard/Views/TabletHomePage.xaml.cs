@@ -1,6 +1,4 @@
-using Plugin.FirebasePushNotification;
 using MelbeNor.Models;
-using MelbeNor.Services;
 using MelbeNor.Views;
 using MelbeNor.Helpers;
 using MelbeNor.Controls;
@@ -18,6 +16,8 @@ namespace MelbeNor.Views
 	{
 		private sealed partial class ba
 {
+internal object[] parentValues;
+
 internal object LoadDataTemplate() {
 				var mainStack = new StackLayout () { Padding = new Thickness (10, 0, 10, 0) };
 

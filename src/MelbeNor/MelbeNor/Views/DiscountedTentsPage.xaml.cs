@@ -5,8 +5,11 @@ namespace MelbeNor.Views
 {
     public partial class DiscountedTentsPage : ContentPage
     {
-        private sealed partial class v
+        private sealed partial class CampgroundItemTemplate
         {
+            internal object[] parentValues;
+            internal DiscountedTentsPage root;
+
             internal object LoadDataTemplate()
             {
                 var cell = new ViewCell();

@@ -1,5 +1,3 @@
-using MelbeNor.Core.Models;
-using MelbeNor.Core.Services;
 using MelbeNor.Models;
 using MelbeNor.ViewModels;
 using Xamarin.CommunityToolkit.Core;

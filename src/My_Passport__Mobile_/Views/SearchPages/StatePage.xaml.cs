@@ -10,7 +10,6 @@ using MelbeNor.Controls;
 using MelbeNor.ViewModels;
 namespace MelbeNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StatePage : ContentPage
     {
         public StatePage()
@@ -86,7 +85,7 @@ namespace MelbeNor.Views
             filterSortButton.SetBinding(Button.CommandProperty, "FilterSortCommand");
             headerLayout.Children.Add(filterSortButton);
             lvCampgrounds.Header = headerLayout;
-            lvCampgrounds.ItemTemplate = new DataTemplate(new CampgroundTemplate { root = this }.LoadDataTemplate);
+            lvCampgrounds.ItemTemplate = new DataTemplate(new CampgroundTemplate(this).LoadDataTemplate);
             listGrid.Children.Add(lvCampgrounds);
 
             var listOfflineBanner = CreateOfflineBanner();

@@ -4,12 +4,10 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
-using MelbeNor.Services;
 using FFImageLoading.Forms;
 
 namespace MelbeNor.Views
 {
-    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class StatePage : ContentPage
     {
         private sealed class CampgroundTemplate

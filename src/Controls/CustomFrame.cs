@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace MelbeNor.Controls
+{
+    public class CustomFrame : Frame
+    {
+    }
+}

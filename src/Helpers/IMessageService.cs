@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace MelbeNor.Helpers
+{
+    public interface IMessageService
+    {
+        Task<bool> ShowConfirmationDialogAsync(string title, string message);
+    }
+}

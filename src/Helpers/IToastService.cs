@@ -1,0 +1,7 @@
+namespace MelbeNor.Helpers
+{
+    public interface IToastService
+    {
+        void LongAlert(string message);
+    }
+}

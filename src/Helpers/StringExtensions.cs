@@ -1,0 +1,10 @@
+namespace MelbeNor.Helpers
+{
+    public static class StringExtensions
+    {
+        public static string EmptyIfNull(this string value)
+        {
+            return value ?? "";
+        }
+    }
+}

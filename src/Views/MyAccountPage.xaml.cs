@@ -1,0 +1,29 @@
+using MelbeNor.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MelbeNor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MyAccountPage : ContentPage
+    {
+        public MyAccountPage()
+        {
+            InitializeComponent();
+            BindingContext = new MyAccountPageViewModel(Navigation, this);
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            if (Navigation.NavigationStack.Count > 1)
+            {
+                return base.OnBackButtonPressed();
+            }
+            else
+            {
+                ((FlyoutPage)Application.Current.MainPage).IsPresented = true;
+                return true;
+            }
+        }
+    }
+}
