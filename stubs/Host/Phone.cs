@@ -239,9 +239,9 @@ namespace Host
 
         string TypeText(string arg)
         {
-            var (input, text) = Split(arg, name => Named(Inputs(), name, Placeholder));
+            var (input, text) = Split(arg, name => Named(Inputs(), name, Placeholder) ?? ByLabel(Nodes().ToList(), name, IsInput));
             if (input == null) return $"no input field for '{arg}'";
-            Prop(input, "Text").SetValue(input, text);
+            Prop(input, "Text").SetValue(input, text.Replace("\\n", "\n"));
             return null;
         }
 
@@ -274,12 +274,7 @@ namespace Host
             var nodes = Nodes().ToList();
             bool IsToggle(Element e) => e is CheckBox || e is Switch || e is RadioButton;
             var toggle = Named(nodes.Select(n => n.E).Where(IsToggle), arg, e => (e as RadioButton)?.Content?.ToString());
-            if (toggle == null)
-            {
-                var label = nodes.FirstOrDefault(n => n.E is Label l && Same(l.Text, arg, true));
-                for (var scope = label?.Up; toggle == null && scope != null && scope != label.Up?.Up?.Up; scope = scope.Up)
-                    toggle = nodes.FirstOrDefault(n => IsToggle(n.E) && Under(n, scope))?.E;
-            }
+            toggle ??= ByLabel(nodes, arg, IsToggle);
             switch (toggle)
             {
                 case CheckBox c: c.IsChecked = !c.IsChecked; return null;
@@ -287,6 +282,21 @@ namespace Host
                 case RadioButton r: r.IsChecked = true; return null;
             }
             return $"nothing to check for '{arg}'";
+        }
+
+        /// <summary>The element <paramref name="wanted"/> accepts that the label with this text captions: a check box or radio button just before it, else the field after it.</summary>
+        static Element ByLabel(List<Node> nodes, string text, Func<Element, bool> wanted)
+        {
+            var label = nodes.FirstOrDefault(n => n.E is Label l && Same(l.Text, text, true));
+            Element found = null;
+            int at = nodes.IndexOf(label);
+            for (var scope = label?.Up; found == null && scope != null && scope != label.Up?.Up?.Up; scope = scope.Up)
+            {
+                var near = nodes.Where(n => wanted(n.E) && Under(n, scope)).ToList();
+                var before = near.LastOrDefault(n => nodes.IndexOf(n) < at);
+                found = (before?.E is CheckBox || before?.E is RadioButton ? before : near.FirstOrDefault(n => nodes.IndexOf(n) > at) ?? before)?.E;
+            }
+            return found;
         }
 
         static bool Under(Node n, Node scope)

@@ -48,7 +48,15 @@ namespace MelbeNor.Tests
         protected string Start(bool tablet = false) => Phone.Start(tablet);
 
         /// <summary>Runs each command in turn; the screen after the last.</summary>
-        protected string Do(params string[] commands) => commands.Select(Phone.Do).Last();
+        protected string Do(params string[] commands)
+        {
+            string screen = null;
+            foreach (var command in commands)
+            {
+                screen = Phone.Do(command);
+            }
+            return screen;
+        }
 
         /// <summary>Logs in from the flyout's My Account; the screen after the login.</summary>
         protected string LogIn(string email = "dan.reyes@example.com", string password = "Campfire1!") =>

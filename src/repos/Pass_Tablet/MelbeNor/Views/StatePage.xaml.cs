@@ -120,6 +120,9 @@ namespace MelbeNor.Views
 
                 ratesGrid.Children.Add(iconStack);
                 detailStack.Children.Add(ratesGrid);
+                var badgeLabel = new Label { FontSize = 14, TextColor = Color.Black };
+                badgeLabel.SetBinding(Label.TextProperty, "ListBadgeText");
+                detailStack.Children.Add(badgeLabel);
                 rowGrid.Children.Add(detailStack);
 
                 cell.View = rowGrid;
