@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Threading;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Xamarin.Forms.Maps;
 
 namespace Host
 {
@@ -37,9 +36,7 @@ namespace Host
             _loop = new MainLoop { OnError = Report };
             return OnLoop(() =>
             {
-                Forms.Init();
                 App = createApp != null ? createApp() : (Application)Activator.CreateInstance(Type.GetType("MelbeNor.App, MelbeNor", true));
-                App.SendStart();
             }, Quiet);
         }
 
@@ -160,14 +157,11 @@ namespace Host
                 target = target.Substring(target.IndexOf(' ') + 1).Trim();
                 nodes = nodes.Where(n => RowOf(n) == row).ToList();
             }
-            if (Popup == null)
+            var item = ShownPage?.ToolbarItems.FirstOrDefault(t => Same(t.Text, target) || Same(t.IconImageSource?.ToString(), target));
+            if (item != null)
             {
-                var item = ShownPage?.ToolbarItems.FirstOrDefault(t => Same(t.Text, target) || Same(t.IconImageSource?.ToString(), target));
-                if (item != null)
-                {
-                    item.Activate();
-                    return null;
-                }
+                item.Activate();
+                return null;
             }
             foreach (bool ignoreCase in new[] { false, true })
                 foreach (var n in nodes.Where(n => Same(NameOf(n.E), target, ignoreCase) || Same(TextOf(n.E), target, ignoreCase)))
@@ -189,17 +183,11 @@ namespace Host
                     case CheckBox c:
                         c.IsChecked = !c.IsChecked;
                         return true;
-                    case Pin p:
-                        p.SendMarkerClick();
-                        return true;
                     case View v when v.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
-                        v.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(v);
+                        v.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped();
                         return true;
                     case Cell c when c.Parent is ListView lv:
                         lv.NotifyRowTapped(lv.Cells.ToList().IndexOf(c));
-                        return true;
-                    case View v when v.Parent is CollectionView cv && cv.SelectionMode != SelectionMode.None:
-                        cv.SelectedItem = v.BindingContext;
                         return true;
                 }
             return false;
@@ -250,9 +238,9 @@ namespace Host
             var input = Named(Inputs(), arg, Placeholder);
             if (input == null) return $"no input field '{arg}'";
             var target = Walk(input, null).Select(n => n.E)
-                .FirstOrDefault(e => e.GetType().GetMethod("SendCompleted") != null || e.GetType().GetMethod("SendSearchButtonPressed") != null);
+                .FirstOrDefault(e => e.GetType().GetMethod("SendCompleted") != null);
             if (target == null) return $"'{arg}' has no return key";
-            var send = target.GetType().GetMethod("SendCompleted") ?? target.GetType().GetMethod("SendSearchButtonPressed");
+            var send = target.GetType().GetMethod("SendCompleted");
             send.Invoke(target, null);
             return null;
         }
@@ -273,7 +261,7 @@ namespace Host
         {
             var nodes = Nodes().ToList();
             bool IsToggle(Element e) => e is CheckBox || e is Switch || e is RadioButton;
-            var toggle = Named(nodes.Select(n => n.E).Where(IsToggle), arg, e => (e as RadioButton)?.Content?.ToString());
+            var toggle = Named(nodes.Select(n => n.E).Where(IsToggle), arg);
             toggle ??= ByLabel(nodes, arg, IsToggle);
             switch (toggle)
             {
@@ -316,7 +304,6 @@ namespace Host
             if (list == null) return name.Length == 0 ? "no list on this screen" : $"no list '{name}'";
             if (index < 0 || index >= list.Items.Count) return $"no row {index} (the list has {list.Items.Count})";
             if (list is ListView lv) lv.NotifyRowTapped(index);
-            else if (list is CollectionView cv && cv.SelectionMode != SelectionMode.None) cv.SelectedItem = cv.Items[index];
             else return "this list does not select (tap something in the row instead)";
             return null;
         }
@@ -355,7 +342,7 @@ namespace Host
             var item = Overlay.Open.LastOrDefault();
             if (item != null)
             {
-                Close(item, item.Buttons.LastOrDefault());
+                item.Close(item.Buttons.LastOrDefault());
                 return null;
             }
             var top = TopModal ?? App?.MainPage;
@@ -370,15 +357,8 @@ namespace Host
             if (item == null) return "no dialog is open";
             var button = item.Buttons.FirstOrDefault(b => Same(b, arg)) ?? item.Buttons.FirstOrDefault(b => Same(b, arg, true));
             if (button == null && item.Buttons.Count > 0) return $"no button '{arg}': {Buttons(item)}";
-            Close(item, button);
+            item.Close(button);
             return null;
-        }
-
-        static void Close(OverlayItem item, string button)
-        {
-            var dismiss = item.Content?.Parent?.GetType().GetMethod("Dismiss");
-            if (dismiss != null) dismiss.Invoke(item.Content.Parent, new object[] { null });
-            else item.Close(button);
         }
 
         static bool Same(string a, string b, bool ignoreCase = false)

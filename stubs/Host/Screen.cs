@@ -32,14 +32,13 @@ namespace Host
         static Page Leaf(Page p)
             => p is NavigationPage n ? Leaf(n.CurrentPage) : p is FlyoutPage f ? Leaf(f.IsPresented ? f.Flyout : f.Detail) : p;
 
-        static OverlayItem Alert => Overlay.Open.LastOrDefault(o => o.Content == null);
-        static OverlayItem Popup => Overlay.Open.LastOrDefault(o => o.Content != null);
+        static OverlayItem Alert => Overlay.Open.LastOrDefault();
 
-        /// <summary>Visible elements the finger can reach: the open popup, else the shown page.</summary>
+        /// <summary>Visible elements the finger can reach: the shown page.</summary>
         IEnumerable<Node> Nodes()
         {
             IndexFieldNames();
-            return Walk((Element)Popup?.Content ?? ShownPage, null);
+            return Walk(ShownPage, null);
         }
 
         static IEnumerable<Node> Walk(Element e, Node up)
@@ -71,7 +70,7 @@ namespace Host
         void IndexFieldNames()
         {
             _fieldNames = new Dictionary<Element, string>();
-            var owners = new List<object> { Popup?.Content?.Parent };
+            var owners = new List<object>();
             for (Element p = ShownPage; p != null; p = p.Parent) owners.Add(p);
             foreach (var owner in owners.Where(o => o != null))
                 for (var t = owner.GetType(); t != null && t.Assembly != typeof(Element).Assembly; t = t.BaseType)
@@ -105,15 +104,12 @@ namespace Host
         {
             switch (e)
             {
-                case RadioButton r: return ContentText(r.Content);
                 case Pin p: return p.Label;
             }
             var text = StringProperty(e, "Text");
             if (e is Label l && l.TextType == TextType.Html && text != null) text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]+>", " "));
             return text ?? ImageOf(e)?.ToString();
         }
-
-        static string ContentText(object content) => content is Element e ? string.Join(" ", Walk(e, null).Select(n => TextOf(n.E)).Where(t => !string.IsNullOrWhiteSpace(t))) : content?.ToString();
 
         static string Clean(string s) => Regex.Replace(s ?? "", @"\s+", " ").Trim();
 
@@ -161,9 +157,8 @@ namespace Host
             Render(page, lines);
             foreach (var item in Overlay.Open)
             {
-                lines.Add(item.Content != null ? "-- Popup --" : $"-- Dialog: {item.Title} --");
+                lines.Add($"-- Dialog: {item.Title} --");
                 if (!string.IsNullOrEmpty(item.Message)) lines.Add(item.Message);
-                if (item.Content != null) Render(item.Content, lines);
                 if (item.Buttons.Count > 0) lines.Add(Buttons(item));
             }
             foreach (var l in lines) sb.AppendLine(l);
@@ -188,7 +183,7 @@ namespace Host
                     lines.Add((s.IsToggled ? "<on> " : "<off> ") + name);
                     return;
                 case RadioButton r:
-                    lines.Add((r.IsChecked ? "(o) " : "( ) ") + Clean(ContentText(r.Content)));
+                    lines.Add(r.IsChecked ? "(o)" : "( )");
                     return;
                 case ActivityIndicator a:
                     if (a.IsRunning) lines.Add("(loading…)");
@@ -201,8 +196,6 @@ namespace Host
                     return;
                 case CollectionView cv:
                     lines.Add("List" + (name == null ? "" : " " + name) + ":");
-                    if (cv.Items.Count == 0 && cv.EmptyView is Element empty) Render(empty, lines);
-                    else if (cv.Items.Count == 0 && cv.EmptyView != null) lines.Add(cv.EmptyView.ToString());
                     Rows(cv.ItemViews, lines);
                     return;
                 case Map m:

@@ -10,7 +10,7 @@ using Xamarin.Forms;
 
 namespace Xamarin.CommunityToolkit.UI.Views
 {
-    public enum LayoutState { None, Loading, Saving, Success, Error, Empty, Custom }
+    public enum LayoutState { None, Loading, Success, Error, Empty, Custom }
 
     public static class StateLayout
     {

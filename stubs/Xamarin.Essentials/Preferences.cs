@@ -37,18 +37,10 @@ namespace Xamarin.Essentials
 
         static void Store(string key, string value) => Write(all => all[key] = value);
 
-        public static bool ContainsKey(string key) => Read().ContainsKey(key);
-        public static void Remove(string key) => Write(all => all.Remove(key));
-
         public static int Get(string key, int defaultValue) => Get(key, defaultValue, s => int.Parse(s, CultureInfo.InvariantCulture));
         public static bool Get(string key, bool defaultValue) => Get(key, defaultValue, bool.Parse);
-        public static string Get(string key, string defaultValue) => Get(key, defaultValue, s => s);
-        public static DateTime Get(string key, DateTime defaultValue) =>
-            Get(key, defaultValue, s => DateTime.Parse(s, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind));
 
         public static void Set(string key, int value) => Store(key, value.ToString(CultureInfo.InvariantCulture));
         public static void Set(string key, bool value) => Store(key, value ? "true" : "false");
-        public static void Set(string key, string value) => Store(key, value);
-        public static void Set(string key, DateTime value) => Store(key, value.ToString("o", CultureInfo.InvariantCulture));
     }
 }

@@ -6,57 +6,39 @@ using System.Runtime.CompilerServices;
 
 namespace Xamarin.Forms
 {
-    public enum BindingMode { Default, TwoWay, OneWay, OneWayToSource, OneTime }
+    public enum BindingMode { TwoWay, OneWay }
 
     public sealed class BindableProperty
     {
         public delegate void BindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue);
-        public delegate void BindingPropertyChangingDelegate(BindableObject bindable, object oldValue, object newValue);
-        public delegate bool ValidateValueDelegate(BindableObject bindable, object value);
-        public delegate object CoerceValueDelegate(BindableObject bindable, object value);
         public delegate object CreateDefaultValueDelegate(BindableObject bindable);
 
         public string PropertyName { get; }
         public Type ReturnType { get; }
-        public Type DeclaringType { get; }
         public object DefaultValue { get; }
         public BindingMode DefaultBindingMode { get; }
-        public bool IsAttached { get; private set; }
-        internal ValidateValueDelegate Validate;
         internal BindingPropertyChangedDelegate Changed;
-        internal BindingPropertyChangingDelegate Changing;
-        internal CoerceValueDelegate Coerce;
         internal CreateDefaultValueDelegate DefaultCreator;
 
-        BindableProperty(string name, Type returnType, Type declaringType, object defaultValue, BindingMode mode)
+        BindableProperty(string name, Type returnType, object defaultValue, BindingMode mode)
         {
             PropertyName = name;
             ReturnType = returnType;
-            DeclaringType = declaringType;
             DefaultValue = defaultValue ?? (returnType.IsValueType ? Activator.CreateInstance(returnType) : null);
-            DefaultBindingMode = mode == BindingMode.Default ? BindingMode.OneWay : mode;
+            DefaultBindingMode = mode;
         }
 
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
-            BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
-            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-            => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode)
+            BindingMode defaultBindingMode = BindingMode.OneWay,
+            BindingPropertyChangedDelegate propertyChanged = null, CreateDefaultValueDelegate defaultValueCreator = null)
+            => new BindableProperty(propertyName, returnType, defaultValue, defaultBindingMode)
             {
-                Validate = validateValue, Changed = propertyChanged, Changing = propertyChanging, Coerce = coerceValue, DefaultCreator = defaultValueCreator
+                Changed = propertyChanged, DefaultCreator = defaultValueCreator
             };
 
         public static BindableProperty CreateAttached(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
-            BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
-            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-        {
-            var p = Create(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator);
-            p.IsAttached = true;
-            return p;
-        }
-
-        public override string ToString() => DeclaringType.Name + "." + PropertyName;
+            CreateDefaultValueDelegate defaultValueCreator = null)
+            => Create(propertyName, returnType, declaringType, defaultValue, defaultValueCreator: defaultValueCreator);
     }
 
     public abstract class BindableObject : INotifyPropertyChanged
@@ -78,8 +60,6 @@ namespace Xamarin.Forms
         object _inheritedContext;
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event PropertyChangingEventHandler PropertyChanging;
-        public event EventHandler BindingContextChanged;
 
         public object BindingContext
         {
@@ -113,8 +93,6 @@ namespace Xamarin.Forms
             return property.DefaultValue;
         }
 
-        public bool IsSet(BindableProperty property) => _slots.TryGetValue(property, out var s) && s.IsSet;
-
         public void SetValue(BindableProperty property, object value) => SetValueCore(property, value, SetMode.Local);
 
         internal void SetValueCore(BindableProperty property, object value, SetMode mode)
@@ -131,9 +109,6 @@ namespace Xamarin.Forms
                     s.Binding = null;
                 }
             }
-            if (property.Validate != null && !property.Validate(this, value))
-                throw new ArgumentException($"Value is an invalid value for {property.PropertyName}", nameof(value));
-            if (property.Coerce != null) value = property.Coerce(this, value);
             var old = GetValue(property);
             s.IsSet = true;
             s.FromStyle = mode == SetMode.Style;
@@ -142,8 +117,6 @@ namespace Xamarin.Forms
                 s.Value = value;
                 return;
             }
-            property.Changing?.Invoke(this, old, value);
-            OnPropertyChanging(property.PropertyName);
             s.Value = value;
             AfterChange(property, old, value);
             if (mode != SetMode.Binding) s.Binding?.TargetChanged();
@@ -154,17 +127,6 @@ namespace Xamarin.Forms
             OnPropertyChanged(property.PropertyName);
             property.Changed?.Invoke(this, old, value);
             if (property == BindingContextProperty) BindingContextWasChanged();
-        }
-
-        public void ClearValue(BindableProperty property)
-        {
-            if (!_slots.TryGetValue(property, out var s) || !s.IsSet) return;
-            var old = GetValue(property);
-            s.IsSet = s.FromStyle = false;
-            s.Value = null;
-            s.DynamicKey = null;
-            var now = GetValue(property);
-            if (!Equals(old, now)) AfterChange(property, old, now);
         }
 
         public void SetBinding(BindableProperty targetProperty, BindingBase binding)
@@ -230,22 +192,14 @@ namespace Xamarin.Forms
 
         internal virtual void PropagateBindingContext() { }
 
-        protected virtual void OnBindingContextChanged() => BindingContextChanged?.Invoke(this, EventArgs.Empty);
+        protected virtual void OnBindingContextChanged() { }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
-        protected virtual void OnPropertyChanging([CallerMemberName] string propertyName = null)
-            => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
-
         internal void ApplyStyleValue(BindableProperty property, object value)
         {
             if (Conv.TryTo(value, property.ReturnType, out var v)) SetValueCore(property, v, SetMode.Style);
-        }
-
-        internal void UnapplyStyleValue(BindableProperty property)
-        {
-            if (_slots.TryGetValue(property, out var s) && s.FromStyle) ClearValue(property);
         }
     }
 }

@@ -16,7 +16,6 @@ namespace Xamarin.Forms
 
     public abstract class BindingBase
     {
-        public BindingMode Mode { get; set; }
         public string StringFormat { get; set; }
     }
 
@@ -26,20 +25,15 @@ namespace Xamarin.Forms
 
         public Binding() { }
 
-        public Binding(string path, BindingMode mode = BindingMode.Default, IValueConverter converter = null,
-            object converterParameter = null, string stringFormat = null, object source = null)
+        public Binding(string path, IValueConverter converter = null, object source = null)
         {
             Path = path;
-            Mode = mode;
             Converter = converter;
-            ConverterParameter = converterParameter;
-            StringFormat = stringFormat;
             Source = source;
         }
 
         public string Path { get; set; }
         public IValueConverter Converter { get; set; }
-        public object ConverterParameter { get; set; }
         public object Source { get; set; }
 
         internal string[] Parts => string.IsNullOrWhiteSpace(Path) || Path.Trim() == SelfPath
@@ -55,36 +49,25 @@ namespace Xamarin.Forms
 
         internal object Finish(object value, Type targetType)
         {
-            if (Converter != null) value = Converter.Convert(value, targetType, ConverterParameter, CultureInfo.CurrentUICulture);
+            if (Converter != null) value = Converter.Convert(value, targetType, null, CultureInfo.CurrentUICulture);
             if (StringFormat != null) value = string.Format(CultureInfo.CurrentCulture, StringFormat, value);
             return value;
         }
     }
 
-    public enum RelativeBindingSourceMode { Self, FindAncestor, FindAncestorBindingContext }
-
     /// <summary>Binding.Source for {RelativeSource}: AncestorType matches an ancestor element or an ancestor's BindingContext.</summary>
     public sealed class RelativeBindingSource
     {
-        public RelativeBindingSource(RelativeBindingSourceMode mode, Type ancestorType = null, int ancestorLevel = 1)
-        {
-            Mode = mode;
-            AncestorType = ancestorType;
-            AncestorLevel = ancestorLevel;
-        }
+        public RelativeBindingSource(Type ancestorType) => AncestorType = ancestorType;
 
-        public RelativeBindingSourceMode Mode { get; }
         public Type AncestorType { get; }
-        public int AncestorLevel { get; }
 
         internal object Resolve(BindableObject target)
         {
-            if (Mode == RelativeBindingSourceMode.Self) return target;
-            int level = AncestorLevel;
             for (var e = (target as Element)?.Parent; e != null; e = e.Parent)
             {
-                if (Mode != RelativeBindingSourceMode.FindAncestorBindingContext && AncestorType.IsInstanceOfType(e) && --level == 0) return e;
-                if (e.BindingContext != null && AncestorType.IsInstanceOfType(e.BindingContext) && --level == 0) return e.BindingContext;
+                if (AncestorType.IsInstanceOfType(e)) return e;
+                if (e.BindingContext != null && AncestorType.IsInstanceOfType(e.BindingContext)) return e.BindingContext;
             }
             return null;
         }
@@ -92,12 +75,9 @@ namespace Xamarin.Forms
 
     public sealed class RelativeSourceExtension : IMarkupExtension<RelativeBindingSource>
     {
-        public RelativeBindingSourceMode Mode { get; set; } = RelativeBindingSourceMode.FindAncestor;
         public Type AncestorType { get; set; }
-        public int AncestorLevel { get; set; } = 1;
 
-        public RelativeBindingSource ProvideValue(IServiceProvider serviceProvider)
-            => new RelativeBindingSource(AncestorType == null ? RelativeBindingSourceMode.Self : Mode, AncestorType, AncestorLevel);
+        public RelativeBindingSource ProvideValue(IServiceProvider serviceProvider) => new RelativeBindingSource(AncestorType);
 
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
     }
@@ -111,7 +91,6 @@ namespace Xamarin.Forms
         readonly List<(INotifyPropertyChanged, PropertyChangedEventHandler)> _subscriptions = new List<(INotifyPropertyChanged, PropertyChangedEventHandler)>();
         object _leafObject;
         PropertyInfo _leafProperty;
-        bool _applied;
 
         public BindingExpression(Binding binding, BindableObject target, BindableProperty property)
         {
@@ -120,8 +99,7 @@ namespace Xamarin.Forms
             _property = property;
         }
 
-        BindingMode Mode => _binding.Mode == BindingMode.Default ? _property.DefaultBindingMode : _binding.Mode;
-        public bool PushesToSource => Mode == BindingMode.TwoWay || Mode == BindingMode.OneWayToSource;
+        public bool PushesToSource => _property.DefaultBindingMode == BindingMode.TwoWay;
         public bool UsesContext => _binding.Source == null || _binding.Source is RelativeBindingSource;
         public bool IsRelative => _binding.Source is RelativeBindingSource;
 
@@ -135,9 +113,6 @@ namespace Xamarin.Forms
         public void Apply()
         {
             Detach();
-            var mode = Mode;
-            if (mode == BindingMode.OneTime && _applied && !UsesContext) return;
-            _applied = true;
             object cur = ResolveSource();
             var parts = _binding.Parts;
             bool complete = cur != null || parts.Length == 0;
@@ -148,7 +123,7 @@ namespace Xamarin.Forms
                     complete = false;
                     break;
                 }
-                if (mode != BindingMode.OneTime && cur is INotifyPropertyChanged npc)
+                if (cur is INotifyPropertyChanged npc)
                 {
                     string name = parts[i];
                     PropertyChangedEventHandler h = (s, e) =>
@@ -167,11 +142,6 @@ namespace Xamarin.Forms
                 complete = pi != null;
                 cur = pi?.GetValue(cur);
             }
-            if (mode == BindingMode.OneWayToSource)
-            {
-                TargetChanged();
-                return;
-            }
             object value = complete ? _binding.Finish(cur, _property.ReturnType) : _property.DefaultValue;
             if (value == null && _property.ReturnType.IsValueType) value = _property.DefaultValue;
             if (!Conv.TryTo(value, _property.ReturnType, out var converted)) converted = _property.DefaultValue;
@@ -184,7 +154,7 @@ namespace Xamarin.Forms
             object value = _target.GetValue(_property);
             var type = _leafProperty.PropertyType;
             if (_binding.Converter != null)
-                value = _binding.Converter.ConvertBack(value, type, _binding.ConverterParameter, CultureInfo.CurrentUICulture);
+                value = _binding.Converter.ConvertBack(value, type, null, CultureInfo.CurrentUICulture);
             if (!Conv.TryTo(value, type, out var v)) return;
             var current = _leafProperty.GetValue(_leafObject);
             if (!Equals(current, v)) _leafProperty.SetValue(_leafObject, v);

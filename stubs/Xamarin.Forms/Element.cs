@@ -24,7 +24,6 @@ namespace Xamarin.Forms
                 _parent = value;
                 if (value != null) SetInheritedBindingContext(value.BindingContext);
                 RefreshAncestry(this);
-                OnParentSet();
                 OnPropertyChanged(nameof(Parent));
             }
         }
@@ -41,14 +40,7 @@ namespace Xamarin.Forms
             element.Parent = this;
         }
 
-        public void RemoveLogicalChild(Element element)
-        {
-            if (_added?.Remove(element) == true) Disown(element);
-        }
-
         internal virtual IEnumerable<Element> ChildElements() => Enumerable.Empty<Element>();
-
-        protected virtual void OnParentSet() { }
 
         internal override void PropagateBindingContext()
         {
@@ -102,8 +94,6 @@ namespace Xamarin.Forms
             _removed = removed;
         }
 
-        internal Element Owner { get; set; }
-
         protected override void InsertItem(int index, T item)
         {
             base.InsertItem(index, item);
@@ -133,7 +123,7 @@ namespace Xamarin.Forms
         }
 
         internal static ElementCollection<T> Owned(Element owner)
-            => new ElementCollection<T>(i => owner.Adopt(i as Element), i => owner.Disown(i as Element)) { Owner = owner };
+            => new ElementCollection<T>(i => owner.Adopt(i as Element), i => owner.Disown(i as Element));
     }
 
     public sealed class ResourceDictionary : IEnumerable<KeyValuePair<string, object>>
@@ -143,14 +133,9 @@ namespace Xamarin.Forms
         public object this[string key]
         {
             get => _values.TryGetValue(key, out var v) ? v : throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
-            set => _values[key] = value;
         }
 
-        public int Count => _values.Count;
-        public ICollection<string> Keys => _values.Keys;
         public void Add(string key, object value) => _values.Add(key, value);
-        public bool ContainsKey(string key) => _values.ContainsKey(key);
-        public bool Remove(string key) => _values.Remove(key);
         public bool TryGetValue(string key, out object value) => _values.TryGetValue(key, out value);
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _values.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -165,24 +150,12 @@ namespace Xamarin.Forms
     [ContentProperty(nameof(Setters))]
     public sealed class Style
     {
-        public Style() { }
-        public Style(Type targetType) => TargetType = targetType;
-
         public Type TargetType { get; set; }
-        public Style BasedOn { get; set; }
-        public bool ApplyToDerivedTypes { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
-
-        IEnumerable<Setter> AllSetters() => (BasedOn?.AllSetters() ?? Enumerable.Empty<Setter>()).Concat(Setters);
 
         internal void Apply(BindableObject target)
         {
-            foreach (var s in AllSetters().Where(s => s.Property != null)) target.ApplyStyleValue(s.Property, s.Value);
-        }
-
-        internal void Unapply(BindableObject target)
-        {
-            foreach (var s in AllSetters().Where(s => s.Property != null)) target.UnapplyStyleValue(s.Property);
+            foreach (var s in Setters.Where(s => s.Property != null)) target.ApplyStyleValue(s.Property, s.Value);
         }
     }
 }

@@ -55,8 +55,6 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty RowProperty = BindableProperty.CreateAttached("Row", typeof(int), typeof(Grid), 0);
         public static readonly BindableProperty ColumnProperty = BindableProperty.CreateAttached("Column", typeof(int), typeof(Grid), 0);
-        public static readonly BindableProperty RowSpanProperty = BindableProperty.CreateAttached("RowSpan", typeof(int), typeof(Grid), 1);
-        public static readonly BindableProperty ColumnSpanProperty = BindableProperty.CreateAttached("ColumnSpan", typeof(int), typeof(Grid), 1);
         public static readonly BindableProperty RowSpacingProperty = BindableProperty.Create(nameof(RowSpacing), typeof(double), typeof(Grid), 6d);
         public static readonly BindableProperty ColumnSpacingProperty = BindableProperty.Create(nameof(ColumnSpacing), typeof(double), typeof(Grid), 6d);
 
@@ -69,10 +67,6 @@ namespace Xamarin.Forms
         public static void SetRow(BindableObject bindable, int value) => bindable.SetValue(RowProperty, value);
         public static int GetColumn(BindableObject bindable) => (int)bindable.GetValue(ColumnProperty);
         public static void SetColumn(BindableObject bindable, int value) => bindable.SetValue(ColumnProperty, value);
-        public static int GetRowSpan(BindableObject bindable) => (int)bindable.GetValue(RowSpanProperty);
-        public static void SetRowSpan(BindableObject bindable, int value) => bindable.SetValue(RowSpanProperty, value);
-        public static int GetColumnSpan(BindableObject bindable) => (int)bindable.GetValue(ColumnSpanProperty);
-        public static void SetColumnSpan(BindableObject bindable, int value) => bindable.SetValue(ColumnSpanProperty, value);
     }
 
     /// <summary>The Grid and RelativeLayout forms of Children.Add.</summary>
@@ -88,8 +82,6 @@ namespace Xamarin.Forms
         public static void Add(this IList<View> children, View view, Constraint xConstraint = null, Constraint yConstraint = null,
             Constraint widthConstraint = null, Constraint heightConstraint = null)
         {
-            RelativeLayout.SetXConstraint(view, xConstraint);
-            RelativeLayout.SetYConstraint(view, yConstraint);
             RelativeLayout.SetWidthConstraint(view, widthConstraint);
             RelativeLayout.SetHeightConstraint(view, heightConstraint);
             children.Add(view);
@@ -98,29 +90,21 @@ namespace Xamarin.Forms
 
     public sealed class Constraint
     {
-        Func<RelativeLayout, double> _measure;
-
-        public static Constraint RelativeToParent(Func<RelativeLayout, double> measure) => new Constraint { _measure = measure };
-        public static Constraint Constant(double size) => new Constraint { _measure = _ => size };
-
-        internal double Compute(RelativeLayout parent) => _measure(parent);
+        public static Constraint RelativeToParent(Func<RelativeLayout, double> measure) => new Constraint();
     }
 
-    public enum ConstraintType { RelativeToParent, RelativeToView, Constant }
+    public enum ConstraintType { RelativeToParent }
 
     public sealed class ConstraintExpression : IMarkupExtension<Constraint>
     {
         public ConstraintType Type { get; set; }
         public string Property { get; set; }
         public double Factor { get; set; } = 1;
-        public double Constant { get; set; }
-        public string ElementName { get; set; }
 
         public Constraint ProvideValue(IServiceProvider serviceProvider)
         {
-            if (Type == ConstraintType.Constant) return Constraint.Constant(Constant);
             var property = Property;
-            return Constraint.RelativeToParent(p => Factor * Convert.ToDouble(typeof(RelativeLayout).GetProperty(property)?.GetValue(p) ?? 0d) + Constant);
+            return Constraint.RelativeToParent(p => Factor * Convert.ToDouble(typeof(RelativeLayout).GetProperty(property)?.GetValue(p) ?? 0d));
         }
 
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
@@ -128,37 +112,23 @@ namespace Xamarin.Forms
 
     public class RelativeLayout : Layout<View>
     {
-        public static readonly BindableProperty XConstraintProperty = BindableProperty.CreateAttached("XConstraint", typeof(Constraint), typeof(RelativeLayout), null);
-        public static readonly BindableProperty YConstraintProperty = BindableProperty.CreateAttached("YConstraint", typeof(Constraint), typeof(RelativeLayout), null);
         public static readonly BindableProperty WidthConstraintProperty = BindableProperty.CreateAttached("WidthConstraint", typeof(Constraint), typeof(RelativeLayout), null);
         public static readonly BindableProperty HeightConstraintProperty = BindableProperty.CreateAttached("HeightConstraint", typeof(Constraint), typeof(RelativeLayout), null);
 
-        public static Constraint GetXConstraint(BindableObject bindable) => (Constraint)bindable.GetValue(XConstraintProperty);
-        public static void SetXConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(XConstraintProperty, value);
-        public static Constraint GetYConstraint(BindableObject bindable) => (Constraint)bindable.GetValue(YConstraintProperty);
-        public static void SetYConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(YConstraintProperty, value);
-        public static Constraint GetWidthConstraint(BindableObject bindable) => (Constraint)bindable.GetValue(WidthConstraintProperty);
         public static void SetWidthConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(WidthConstraintProperty, value);
-        public static Constraint GetHeightConstraint(BindableObject bindable) => (Constraint)bindable.GetValue(HeightConstraintProperty);
         public static void SetHeightConstraint(BindableObject bindable, Constraint value) => bindable.SetValue(HeightConstraintProperty, value);
     }
 
     [Flags]
     public enum AbsoluteLayoutFlags
     {
-        None = 0, XProportional = 1, YProportional = 2, WidthProportional = 4, HeightProportional = 8,
-        PositionProportional = 3, SizeProportional = 12, All = 15
+        None = 0, PositionProportional = 3, All = 15
     }
 
     public class AbsoluteLayout : Layout<View>
     {
         public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, -1, -1));
         public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
-
-        public static Rectangle GetLayoutBounds(BindableObject bindable) => (Rectangle)bindable.GetValue(LayoutBoundsProperty);
-        public static void SetLayoutBounds(BindableObject bindable, Rectangle bounds) => bindable.SetValue(LayoutBoundsProperty, bounds);
-        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject bindable) => (AbsoluteLayoutFlags)bindable.GetValue(LayoutFlagsProperty);
-        public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.SetValue(LayoutFlagsProperty, flags);
     }
 
     [ContentProperty(nameof(Content))]
@@ -187,9 +157,7 @@ namespace Xamarin.Forms
         public float CornerRadius { get => (float)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
     }
 
-    public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
-
-    public enum ScrollBarVisibility { Default, Always, Never }
+    public enum ScrollBarVisibility { Default, Always }
 
     [ContentProperty(nameof(Content))]
     public class ScrollView : Layout
@@ -200,10 +168,8 @@ namespace Xamarin.Forms
                 ((Element)b).Disown((Element)o);
                 ((Element)b).Adopt((Element)n);
             });
-        public static readonly BindableProperty OrientationProperty = BindableProperty.Create(nameof(Orientation), typeof(ScrollOrientation), typeof(ScrollView), ScrollOrientation.Vertical);
 
         public View Content { get => (View)GetValue(ContentProperty); set => SetValue(ContentProperty, value); }
-        public ScrollOrientation Orientation { get => (ScrollOrientation)GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
 
         internal override IEnumerable<Element> ChildElements() => base.ChildElements().Append(Content);
     }

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
-using System.Windows.Input;
 
 namespace Xamarin.Forms
 {
@@ -12,7 +11,6 @@ namespace Xamarin.Forms
     {
         public DataTemplate() { }
         public DataTemplate(Func<object> loadTemplate) => LoadTemplate = loadTemplate;
-        public DataTemplate(Type type) => LoadTemplate = () => Activator.CreateInstance(type);
 
         public Func<object> LoadTemplate { get; set; }
 
@@ -35,7 +33,6 @@ namespace Xamarin.Forms
         protected Cell() => ContextActions = ElementCollection<MenuItem>.Owned(this);
 
         public IList<MenuItem> ContextActions { get; }
-        public bool IsEnabled { get; set; } = true;
 
         internal override IEnumerable<Element> ChildElements() => ContextActions;
     }
@@ -61,28 +58,9 @@ namespace Xamarin.Forms
 
     public class SelectedItemChangedEventArgs : EventArgs
     {
-        public SelectedItemChangedEventArgs(object selectedItem, int selectedItemIndex)
-        {
-            SelectedItem = selectedItem;
-            SelectedItemIndex = selectedItemIndex;
-        }
+        public SelectedItemChangedEventArgs(object selectedItem) => SelectedItem = selectedItem;
 
         public object SelectedItem { get; }
-        public int SelectedItemIndex { get; }
-    }
-
-    public class ItemTappedEventArgs : EventArgs
-    {
-        public ItemTappedEventArgs(object group, object item, int itemIndex)
-        {
-            Group = group;
-            Item = item;
-            ItemIndex = itemIndex;
-        }
-
-        public object Group { get; }
-        public object Item { get; }
-        public int ItemIndex { get; }
     }
 
     public enum ListViewSelectionMode { None, Single }
@@ -144,7 +122,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty HasUnevenRowsProperty = BindableProperty.Create(nameof(HasUnevenRows), typeof(bool), typeof(ListView), false);
         public static readonly BindableProperty RowHeightProperty = BindableProperty.Create(nameof(RowHeight), typeof(int), typeof(ListView), -1);
         public static readonly BindableProperty SeparatorVisibilityProperty = BindableProperty.Create(nameof(SeparatorVisibility), typeof(SeparatorVisibility), typeof(ListView), SeparatorVisibility.Default);
-        public static readonly BindableProperty SeparatorColorProperty = BindableProperty.Create(nameof(SeparatorColor), typeof(Color), typeof(ListView), Color.Default);
         public static readonly BindableProperty HeaderProperty = BindableProperty.Create(nameof(Header), typeof(object), typeof(ListView), null,
             propertyChanged: (b, o, n) =>
             {
@@ -157,25 +134,21 @@ namespace Xamarin.Forms
         public bool HasUnevenRows { get => (bool)GetValue(HasUnevenRowsProperty); set => SetValue(HasUnevenRowsProperty, value); }
         public int RowHeight { get => (int)GetValue(RowHeightProperty); set => SetValue(RowHeightProperty, value); }
         public SeparatorVisibility SeparatorVisibility { get => (SeparatorVisibility)GetValue(SeparatorVisibilityProperty); set => SetValue(SeparatorVisibilityProperty, value); }
-        public Color SeparatorColor { get => (Color)GetValue(SeparatorColorProperty); set => SetValue(SeparatorColorProperty, value); }
         public object Header { get => GetValue(HeaderProperty); set => SetValue(HeaderProperty, value); }
 
         /// <summary>The cells built from ItemsSource and ItemTemplate, one per item, in order.</summary>
         public IReadOnlyList<Cell> Cells => Built.Cast<Cell>().ToList();
 
         public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
-        public event EventHandler<ItemTappedEventArgs> ItemTapped;
 
-        /// <summary>A tap on row <paramref name="index"/>: selects its item (unless SelectionMode is None), then raises ItemTapped.</summary>
+        /// <summary>A tap on row <paramref name="index"/>: selects its item (unless SelectionMode is None).</summary>
         public void NotifyRowTapped(int index)
         {
-            var item = Items[index];
-            if (SelectionMode != ListViewSelectionMode.None) SelectedItem = item;
-            ItemTapped?.Invoke(this, new ItemTappedEventArgs(null, item, index));
+            if (SelectionMode != ListViewSelectionMode.None) SelectedItem = Items[index];
         }
 
         void OnSelectedItemChanged(object item)
-            => ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(item, item == null ? -1 : Items.ToList().IndexOf(item)));
+            => ItemSelected?.Invoke(this, new SelectedItemChangedEventArgs(item));
 
         internal override Element Wrap(object content, object item)
             => content as Cell ?? new ViewCell { View = content as View ?? new Label { Text = item?.ToString() } };
@@ -183,8 +156,8 @@ namespace Xamarin.Forms
         internal override IEnumerable<Element> ChildElements() => (Header is Element h ? new[] { h } : Enumerable.Empty<Element>()).Concat(base.ChildElements());
     }
 
-    public enum SelectionMode { None, Single, Multiple }
-    public enum ItemsLayoutOrientation { Vertical, Horizontal }
+    public enum SelectionMode { None }
+    public enum ItemsLayoutOrientation { Vertical }
 
     [TypeConverter(typeof(ItemsLayoutTypeConverter))]
     public interface IItemsLayout { }
@@ -194,7 +167,6 @@ namespace Xamarin.Forms
         public LinearItemsLayout(ItemsLayoutOrientation orientation) => Orientation = orientation;
         public ItemsLayoutOrientation Orientation { get; }
         public static readonly IItemsLayout Vertical = new LinearItemsLayout(ItemsLayoutOrientation.Vertical);
-        public static readonly IItemsLayout Horizontal = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal);
     }
 
     public class GridItemsLayout : IItemsLayout
@@ -218,68 +190,25 @@ namespace Xamarin.Forms
             int span = parts.Length > 1 ? int.Parse(parts[1].Trim()) : 1;
             switch (kind)
             {
-                case "VerticalList": return LinearItemsLayout.Vertical;
-                case "HorizontalList": return LinearItemsLayout.Horizontal;
                 case "VerticalGrid": return new GridItemsLayout(span, ItemsLayoutOrientation.Vertical);
-                case "HorizontalGrid": return new GridItemsLayout(span, ItemsLayoutOrientation.Horizontal);
             }
             throw new InvalidOperationException($"Cannot convert \"{value}\" into IItemsLayout");
         }
-    }
-
-    public class SelectionChangedEventArgs : EventArgs
-    {
-        public SelectionChangedEventArgs(IReadOnlyList<object> previousSelection, IReadOnlyList<object> currentSelection)
-        {
-            PreviousSelection = previousSelection;
-            CurrentSelection = currentSelection;
-        }
-
-        public IReadOnlyList<object> PreviousSelection { get; }
-        public IReadOnlyList<object> CurrentSelection { get; }
     }
 
     public class CollectionView : ItemsViewBase
     {
         public static readonly BindableProperty ItemsLayoutProperty = BindableProperty.Create(nameof(ItemsLayout), typeof(IItemsLayout), typeof(CollectionView), LinearItemsLayout.Vertical);
         public static readonly BindableProperty SelectionModeProperty = BindableProperty.Create(nameof(SelectionMode), typeof(SelectionMode), typeof(CollectionView), SelectionMode.None);
-        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(CollectionView), null, BindingMode.TwoWay,
-            propertyChanged: (b, o, n) => ((CollectionView)b).OnSelectionChanged(o, n));
-        public static readonly BindableProperty SelectionChangedCommandProperty = BindableProperty.Create(nameof(SelectionChangedCommand), typeof(ICommand), typeof(CollectionView), null);
-        public static readonly BindableProperty SelectionChangedCommandParameterProperty = BindableProperty.Create(nameof(SelectionChangedCommandParameter), typeof(object), typeof(CollectionView), null);
-        public static readonly BindableProperty EmptyViewProperty = BindableProperty.Create(nameof(EmptyView), typeof(object), typeof(CollectionView), null,
-            propertyChanged: (b, o, n) =>
-            {
-                ((Element)b).Disown(o as Element);
-                ((Element)b).Adopt(n as Element);
-            });
         public static readonly BindableProperty VerticalScrollBarVisibilityProperty = BindableProperty.Create(nameof(VerticalScrollBarVisibility), typeof(ScrollBarVisibility), typeof(CollectionView), ScrollBarVisibility.Default);
-        public static readonly BindableProperty HorizontalScrollBarVisibilityProperty = BindableProperty.Create(nameof(HorizontalScrollBarVisibility), typeof(ScrollBarVisibility), typeof(CollectionView), ScrollBarVisibility.Default);
 
         public IItemsLayout ItemsLayout { get => (IItemsLayout)GetValue(ItemsLayoutProperty); set => SetValue(ItemsLayoutProperty, value); }
         public SelectionMode SelectionMode { get => (SelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
-        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-        public ICommand SelectionChangedCommand { get => (ICommand)GetValue(SelectionChangedCommandProperty); set => SetValue(SelectionChangedCommandProperty, value); }
-        public object SelectionChangedCommandParameter { get => GetValue(SelectionChangedCommandParameterProperty); set => SetValue(SelectionChangedCommandParameterProperty, value); }
-        public object EmptyView { get => GetValue(EmptyViewProperty); set => SetValue(EmptyViewProperty, value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
-        public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
 
         /// <summary>The views built from ItemsSource and ItemTemplate, one per item, in order.</summary>
         public IReadOnlyList<View> ItemViews => Built.Cast<View>().ToList();
 
-        public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
-
-        void OnSelectionChanged(object oldItem, object newItem)
-        {
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
-                oldItem == null ? new object[0] : new[] { oldItem }, newItem == null ? new object[0] : new[] { newItem }));
-            var p = SelectionChangedCommandParameter;
-            if (SelectionChangedCommand != null && SelectionChangedCommand.CanExecute(p)) SelectionChangedCommand.Execute(p);
-        }
-
         internal override Element Wrap(object content, object item) => content as View ?? new Label { Text = item?.ToString() };
-
-        internal override IEnumerable<Element> ChildElements() => base.ChildElements().Concat(EmptyView is Element e ? new[] { e } : Enumerable.Empty<Element>());
     }
 }

@@ -17,19 +17,6 @@ namespace Xamarin.Forms.Maps
         public double Longitude { get; }
     }
 
-    public readonly struct Distance
-    {
-        const double MetersPerMile = 1609.344;
-
-        public Distance(double meters) => Meters = meters;
-
-        public double Meters { get; }
-        public double Miles => Meters / MetersPerMile;
-
-        public static Distance FromMeters(double meters) => new Distance(meters);
-        public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
-    }
-
     public sealed class MapSpan
     {
         public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
@@ -42,23 +29,9 @@ namespace Xamarin.Forms.Maps
         public Position Center { get; }
         public double LatitudeDegrees { get; }
         public double LongitudeDegrees { get; }
-        public Distance Radius => new Distance(Math.Min(LatitudeDegrees, LongitudeDegrees) * 111_320 / 2);
-
-        public static MapSpan FromCenterAndRadius(Position center, Distance radius)
-        {
-            double lat = 2 * radius.Meters / 111_320;
-            double lng = lat / Math.Max(0.01, Math.Cos(center.Latitude * Math.PI / 180));
-            return new MapSpan(center, lat, lng);
-        }
     }
 
-    public enum PinType { Generic, Place, SavedPin, SearchResult }
-    public enum MapType { Street, Satellite, Hybrid }
-
-    public class PinClickedEventArgs : EventArgs
-    {
-        public bool HideInfoWindow { get; set; }
-    }
+    public enum PinType { Place, SavedPin }
 
     public class Pin : Element
     {
@@ -66,16 +39,6 @@ namespace Xamarin.Forms.Maps
         public string Address { get; set; }
         public PinType Type { get; set; }
         public Position Position { get; set; }
-
-        public event EventHandler<PinClickedEventArgs> MarkerClicked;
-
-        /// <summary>A tap on the pin's marker.</summary>
-        public bool SendMarkerClick()
-        {
-            var args = new PinClickedEventArgs();
-            MarkerClicked?.Invoke(this, args);
-            return args.HideInfoWindow;
-        }
     }
 
     public abstract class MapElement : Element { }
@@ -98,8 +61,6 @@ namespace Xamarin.Forms.Maps
         public IList<Pin> Pins { get; }
         public IList<MapElement> MapElements { get; }
         public MapSpan VisibleRegion { get; private set; }
-        public bool IsShowingUser { get; set; }
-        public MapType MapType { get; set; }
 
         public void MoveToRegion(MapSpan mapSpan)
         {

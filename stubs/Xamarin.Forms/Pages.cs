@@ -11,18 +11,10 @@ namespace Xamarin.Forms
     {
         IReadOnlyList<Page> NavigationStack { get; }
         IReadOnlyList<Page> ModalStack { get; }
-        void InsertPageBefore(Page page, Page before);
-        void RemovePage(Page page);
         Task PushAsync(Page page);
-        Task PushAsync(Page page, bool animated);
         Task<Page> PopAsync();
-        Task<Page> PopAsync(bool animated);
-        Task PopToRootAsync();
-        Task PopToRootAsync(bool animated);
         Task PushModalAsync(Page page);
-        Task PushModalAsync(Page page, bool animated);
         Task<Page> PopModalAsync();
-        Task<Page> PopModalAsync(bool animated);
     }
 
     /// <summary>An element's Navigation: the stack of the nearest NavigationPage above it, and the application's modal stack.</summary>
@@ -46,44 +38,28 @@ namespace Xamarin.Forms
 
         public IReadOnlyList<Page> NavigationStack => (IReadOnlyList<Page>)Nav?.Stack.ToList() ?? new Page[0];
         public IReadOnlyList<Page> ModalStack => Application.Current?.Modal.ToList() ?? new List<Page>();
-        public void InsertPageBefore(Page page, Page before) => RequireNav.InsertBefore(page, before);
-        public void RemovePage(Page page) => RequireNav.Remove(page);
-        public Task PushAsync(Page page) => PushAsync(page, true);
 
-        public Task PushAsync(Page page, bool animated)
+        public Task PushAsync(Page page)
         {
             RequireNav.Push(page);
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopAsync() => PopAsync(true);
-        public Task<Page> PopAsync(bool animated) => Task.FromResult(Nav?.Pop());
-        public Task PopToRootAsync() => PopToRootAsync(true);
+        public Task<Page> PopAsync() => Task.FromResult(Nav?.Pop());
 
-        public Task PopToRootAsync(bool animated)
-        {
-            Nav?.PopToRoot();
-            return Task.CompletedTask;
-        }
-
-        public Task PushModalAsync(Page page) => PushModalAsync(page, true);
-
-        public Task PushModalAsync(Page page, bool animated)
+        public Task PushModalAsync(Page page)
         {
             App.PushModal(page);
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopModalAsync() => PopModalAsync(true);
-        public Task<Page> PopModalAsync(bool animated) => Task.FromResult(App.PopModal());
+        public Task<Page> PopModalAsync() => Task.FromResult(App.PopModal());
     }
 
     public class Page : VisualElement
     {
         public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Page), null);
         public static readonly BindableProperty IconImageSourceProperty = BindableProperty.Create(nameof(IconImageSource), typeof(ImageSource), typeof(Page), null);
-        public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Page), default(Thickness));
-        public static readonly BindableProperty IsBusyProperty = BindableProperty.Create(nameof(IsBusy), typeof(bool), typeof(Page), false);
 
         bool _appeared;
 
@@ -91,25 +67,18 @@ namespace Xamarin.Forms
 
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
         public ImageSource IconImageSource { get => (ImageSource)GetValue(IconImageSourceProperty); set => SetValue(IconImageSourceProperty, value); }
-        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
         public IList<ToolbarItem> ToolbarItems { get; }
-
-        public event EventHandler Appearing;
-        public event EventHandler Disappearing;
 
         internal bool HasAppeared => _appeared;
         internal virtual IEnumerable<Page> ShownChildren => Enumerable.Empty<Page>();
 
         protected virtual void OnAppearing() { }
-        protected virtual void OnDisappearing() { }
 
         public void SendAppearing()
         {
             if (_appeared) return;
             _appeared = true;
             OnAppearing();
-            Appearing?.Invoke(this, EventArgs.Empty);
             foreach (var child in ShownChildren.Where(c => c != null).ToList()) child.SendAppearing();
         }
 
@@ -118,8 +87,6 @@ namespace Xamarin.Forms
             if (!_appeared) return;
             _appeared = false;
             foreach (var child in ShownChildren.Where(c => c != null).ToList()) child.SendDisappearing();
-            OnDisappearing();
-            Disappearing?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>The hardware back button reaching this page; true when handled.</summary>
@@ -148,9 +115,6 @@ namespace Xamarin.Forms
         public async Task<bool> DisplayAlert(string title, string message, string accept, string cancel)
             => Equals(await Overlay.Show(title, message, Buttons(accept, cancel)).Result, accept);
 
-        public async Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons)
-            => (string)await Overlay.Show(title, null, Buttons((buttons ?? new string[0]).Concat(new[] { destruction, cancel }).ToArray())).Result;
-
         static IList<string> Buttons(params string[] texts) => texts.Where(t => t != null).ToList();
 
         internal override IEnumerable<Element> ChildElements() => base.ChildElements().Concat(ToolbarItems);
@@ -173,18 +137,11 @@ namespace Xamarin.Forms
 
     public class NavigationPage : Page
     {
-        public static readonly BindableProperty BarBackgroundColorProperty = BindableProperty.Create(nameof(BarBackgroundColor), typeof(Color), typeof(NavigationPage), Color.Default);
-        public static readonly BindableProperty BarTextColorProperty = BindableProperty.Create(nameof(BarTextColor), typeof(Color), typeof(NavigationPage), Color.Default);
-
         readonly List<Page> _stack = new List<Page>();
 
-        public NavigationPage() { }
         public NavigationPage(Page root) => Push(root);
 
-        public Color BarBackgroundColor { get => (Color)GetValue(BarBackgroundColorProperty); set => SetValue(BarBackgroundColorProperty, value); }
-        public Color BarTextColor { get => (Color)GetValue(BarTextColorProperty); set => SetValue(BarTextColorProperty, value); }
         public Page CurrentPage => _stack.LastOrDefault();
-        public Page RootPage => _stack.FirstOrDefault();
 
         internal IReadOnlyList<Page> Stack => _stack;
         internal override IEnumerable<Page> ShownChildren => new[] { CurrentPage };
@@ -205,34 +162,6 @@ namespace Xamarin.Forms
             Changed(top);
             Disown(top);
             return top;
-        }
-
-        internal void PopToRoot()
-        {
-            if (_stack.Count <= 1) return;
-            var top = CurrentPage;
-            var removed = _stack.Skip(1).ToList();
-            _stack.RemoveRange(1, _stack.Count - 1);
-            Changed(top);
-            foreach (var p in removed) Disown(p);
-        }
-
-        internal void Remove(Page page)
-        {
-            if (page == CurrentPage)
-            {
-                Pop();
-                return;
-            }
-            if (_stack.Remove(page)) Disown(page);
-        }
-
-        internal void InsertBefore(Page page, Page before)
-        {
-            int i = _stack.IndexOf(before);
-            if (i < 0) throw new ArgumentException("before must be in the navigation stack");
-            _stack.Insert(i, page);
-            Adopt(page);
         }
 
         void Changed(Page old)
@@ -259,8 +188,7 @@ namespace Xamarin.Forms
 
     public class FlyoutPage : Page
     {
-        public static readonly BindableProperty IsPresentedProperty = BindableProperty.Create(nameof(IsPresented), typeof(bool), typeof(FlyoutPage), false,
-            propertyChanged: (b, o, n) => ((FlyoutPage)b).IsPresentedChanged?.Invoke(b, EventArgs.Empty));
+        public static readonly BindableProperty IsPresentedProperty = BindableProperty.Create(nameof(IsPresented), typeof(bool), typeof(FlyoutPage), false);
 
         Page _flyout, _detail;
 
@@ -294,8 +222,6 @@ namespace Xamarin.Forms
                 if (shown) value?.SendAppearing();
             }
         }
-
-        public event EventHandler IsPresentedChanged;
 
         internal override IEnumerable<Page> ShownChildren => new[] { Detail };
 
@@ -371,12 +297,8 @@ namespace Xamarin.Forms
             return page;
         }
 
-        protected virtual void OnStart() { }
-        protected virtual void OnSleep() { }
-        protected virtual void OnResume() { }
         protected virtual void OnAppLinkRequestReceived(Uri uri) { }
 
-        public void SendStart() => OnStart();
         public void SendOnAppLinkRequestReceived(Uri uri) => OnAppLinkRequestReceived(uri);
 
         internal override IEnumerable<Element> ChildElements() => new[] { MainPage }.Concat(Modal);
@@ -385,7 +307,7 @@ namespace Xamarin.Forms
 
 namespace Xamarin.Forms.Internals
 {
-    /// <summary>What the phone shows above the pages (alerts, action sheets, popups), in order of opening, and what the app opened.</summary>
+    /// <summary>What the phone shows above the pages (alerts), in order of opening, and what the app opened.</summary>
     public static class Overlay
     {
         static readonly List<OverlayItem> s_open = new List<OverlayItem>();
@@ -398,9 +320,9 @@ namespace Xamarin.Forms.Internals
             }
         }
 
-        public static OverlayItem Show(string title, string message, IList<string> buttons, View content = null)
+        public static OverlayItem Show(string title, string message, IList<string> buttons)
         {
-            var item = new OverlayItem(title, message, buttons ?? new List<string>(), content);
+            var item = new OverlayItem(title, message, buttons ?? new List<string>());
             lock (s_open) s_open.Add(item);
             return item;
         }
@@ -419,18 +341,16 @@ namespace Xamarin.Forms.Internals
     {
         readonly TaskCompletionSource<object> _result = new TaskCompletionSource<object>();
 
-        internal OverlayItem(string title, string message, IList<string> buttons, View content)
+        internal OverlayItem(string title, string message, IList<string> buttons)
         {
             Title = title;
             Message = message;
             Buttons = buttons;
-            Content = content;
         }
 
         public string Title { get; }
         public string Message { get; }
         public IList<string> Buttons { get; }
-        public View Content { get; }
         public Task<object> Result => _result.Task;
 
         public void Close(object result)

@@ -1,9 +1,8 @@
-// Stand-in for Xamarin.Forms (not the real library): Command, MessagingCenter, DependencyService, Device and Forms.Init.
+// Stand-in for Xamarin.Forms (not the real library): Command, MessagingCenter, DependencyService and Device.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Input;
 using Xamarin.Forms.Internals;
 
@@ -16,7 +15,6 @@ namespace Xamarin.Forms
 
         public Command(Action<object> execute) : this(execute, null) { }
         public Command(Action execute) : this(_ => execute(), null) { }
-        public Command(Action execute, Func<bool> canExecute) : this(_ => execute(), _ => canExecute()) { }
 
         public Command(Action<object> execute, Func<object, bool> canExecute)
         {
@@ -24,19 +22,15 @@ namespace Xamarin.Forms
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { } remove { } }
 
         public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
         public void Execute(object parameter) => _execute(parameter);
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public sealed class Command<T> : Command
     {
         public Command(Action<T> execute) : base(o => { if (Valid(o, out var t)) execute(t); }) { }
-
-        public Command(Action<T> execute, Func<T, bool> canExecute)
-            : base(o => { if (Valid(o, out var t)) execute(t); }, o => Valid(o, out var t) && canExecute(t)) { }
 
         static bool Valid(object o, out T value)
         {
@@ -71,20 +65,8 @@ namespace Xamarin.Forms
         public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class
             => Add((message, typeof(TSender), null), subscriber, callback, source);
 
-        public static void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class
-            => Add((message, typeof(TSender), typeof(TArgs)), subscriber, callback, source);
-
         public static void Send<TSender>(TSender sender, string message) where TSender : class
             => Deliver((message, typeof(TSender), null), sender, new object[] { sender });
-
-        public static void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class
-            => Deliver((message, typeof(TSender), typeof(TArgs)), sender, new object[] { sender, args });
-
-        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class
-            => Remove((message, typeof(TSender), null), subscriber);
-
-        public static void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class
-            => Remove((message, typeof(TSender), typeof(TArgs)), subscriber);
 
         static void Add((string, Type, Type) key, object subscriber, Delegate callback, object source)
         {
@@ -114,22 +96,14 @@ namespace Xamarin.Forms
             foreach (var s in subs.Where(s => s.Source == null || ReferenceEquals(s.Source, sender)))
                 s.Invoke(args);
         }
-
-        static void Remove((string, Type, Type) key, object subscriber)
-        {
-            lock (s_subs)
-                if (s_subs.TryGetValue(key, out var list)) list.RemoveAll(s => !s.Subscriber.IsAlive || ReferenceEquals(s.Subscriber.Target, subscriber));
-        }
     }
 
-    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
+    public enum DependencyFetchTarget { GlobalInstance }
 
     public static class DependencyService
     {
         static readonly Dictionary<Type, Type> s_types = new Dictionary<Type, Type>();
         static readonly Dictionary<Type, object> s_instances = new Dictionary<Type, object>();
-
-        public static void Register<T>() where T : class => Register<T, T>();
 
         public static void Register<T, TImpl>() where T : class where TImpl : class, T
         {
@@ -140,21 +114,11 @@ namespace Xamarin.Forms
             }
         }
 
-        public static void RegisterSingleton<T>(T instance) where T : class
-        {
-            lock (s_types)
-            {
-                s_types[typeof(T)] = instance.GetType();
-                s_instances[typeof(T)] = instance;
-            }
-        }
-
         public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
         {
             lock (s_types)
             {
                 if (!s_types.TryGetValue(typeof(T), out var impl)) return null;
-                if (fetchTarget == DependencyFetchTarget.NewInstance) return (T)Activator.CreateInstance(impl);
                 if (!s_instances.TryGetValue(typeof(T), out var o)) s_instances[typeof(T)] = o = Activator.CreateInstance(impl);
                 return (T)o;
             }
@@ -163,52 +127,9 @@ namespace Xamarin.Forms
 
     public static class Device
     {
-        public const string iOS = "iOS";
-        public const string Android = "Android";
-
         /// <summary>Phone unless the Host was started with --tablet.</summary>
         public static TargetIdiom Idiom { get; set; } = TargetIdiom.Phone;
-        public static string RuntimePlatform { get; set; } = Android;
 
         public static void OpenUri(Uri uri) => Overlay.Report("uri", uri.ToString());
-
-        public static void BeginInvokeOnMainThread(Action action)
-        {
-            var context = Forms.MainContext;
-            if (context == null) action();
-            else context.Post(_ => action(), null);
-        }
-
-        static readonly HashSet<Timer> s_timers = new HashSet<Timer>();
-
-        /// <summary>Runs callback on the main thread every interval while it returns true.</summary>
-        public static void StartTimer(TimeSpan interval, Func<bool> callback)
-        {
-            Timer timer = null;
-            timer = new Timer(_ => BeginInvokeOnMainThread(() =>
-            {
-                lock (s_timers)
-                    if (!s_timers.Contains(timer)) return;
-                if (callback()) return;
-                lock (s_timers) s_timers.Remove(timer);
-                timer.Dispose();
-            }), null, Timeout.Infinite, Timeout.Infinite);
-            lock (s_timers) s_timers.Add(timer);
-            timer.Change(interval, interval);
-        }
-    }
-
-    public static class Forms
-    {
-        internal static SynchronizationContext MainContext;
-
-        public static bool IsInitialized { get; private set; }
-
-        /// <summary>Captures the calling thread's SynchronizationContext as the main (UI) thread.</summary>
-        public static void Init()
-        {
-            MainContext = SynchronizationContext.Current;
-            IsInitialized = true;
-        }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for Xamarin.Forms (not the real library): VisualElement, View, behaviors and gesture recognizers.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
@@ -14,14 +13,8 @@ namespace Xamarin.Forms
         public static readonly BindableProperty BackgroundProperty = BindableProperty.Create(nameof(Background), typeof(Brush), typeof(VisualElement), null);
         public static readonly BindableProperty HeightRequestProperty = BindableProperty.Create(nameof(HeightRequest), typeof(double), typeof(VisualElement), -1d);
         public static readonly BindableProperty WidthRequestProperty = BindableProperty.Create(nameof(WidthRequest), typeof(double), typeof(VisualElement), -1d);
-        public static readonly BindableProperty OpacityProperty = BindableProperty.Create(nameof(Opacity), typeof(double), typeof(VisualElement), 1d);
-        public static readonly BindableProperty IsFocusedProperty = BindableProperty.Create(nameof(IsFocused), typeof(bool), typeof(VisualElement), false);
         public static readonly BindableProperty StyleProperty = BindableProperty.Create(nameof(Style), typeof(Style), typeof(VisualElement), null,
-            propertyChanged: (b, o, n) =>
-            {
-                ((Style)o)?.Unapply(b);
-                ((Style)n)?.Apply(b);
-            });
+            propertyChanged: (b, o, n) => ((Style)n)?.Apply(b));
 
         ResourceDictionary _resources;
         INavigation _navigation;
@@ -37,9 +30,7 @@ namespace Xamarin.Forms
         public Brush Background { get => (Brush)GetValue(BackgroundProperty); set => SetValue(BackgroundProperty, value); }
         public double HeightRequest { get => (double)GetValue(HeightRequestProperty); set => SetValue(HeightRequestProperty, value); }
         public double WidthRequest { get => (double)GetValue(WidthRequestProperty); set => SetValue(WidthRequestProperty, value); }
-        public double Opacity { get => (double)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
         public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
-        public bool IsFocused => (bool)GetValue(IsFocusedProperty);
 
         /// <summary>No layout happens: sizes stay at the requested size (-1 when none).</summary>
         public double Width => WidthRequest;
@@ -56,37 +47,9 @@ namespace Xamarin.Forms
 
         internal ResourceDictionary ResourcesOrNull => _resources;
 
-        public event EventHandler<FocusEventArgs> Focused;
-        public event EventHandler<FocusEventArgs> Unfocused;
+        public bool Focus() => true;
 
-        public bool Focus()
-        {
-            if (!IsFocused)
-            {
-                SetValue(IsFocusedProperty, true);
-                Focused?.Invoke(this, new FocusEventArgs(this, true));
-            }
-            return true;
-        }
-
-        public void Unfocus()
-        {
-            if (!IsFocused) return;
-            SetValue(IsFocusedProperty, false);
-            Unfocused?.Invoke(this, new FocusEventArgs(this, false));
-        }
-    }
-
-    public class FocusEventArgs : EventArgs
-    {
-        public FocusEventArgs(VisualElement visualElement, bool isFocused)
-        {
-            VisualElement = visualElement;
-            IsFocused = isFocused;
-        }
-
-        public VisualElement VisualElement { get; }
-        public bool IsFocused { get; }
+        public void Unfocus() { }
     }
 
     public class View : VisualElement
@@ -111,19 +74,10 @@ namespace Xamarin.Forms
     public abstract class Behavior : BindableObject
     {
         protected Behavior() { }
-        public BindableObject AssociatedObject { get; private set; }
 
-        internal void AttachTo(BindableObject bindable)
-        {
-            AssociatedObject = bindable;
-            OnAttachedTo(bindable);
-        }
+        internal void AttachTo(BindableObject bindable) => OnAttachedTo(bindable);
 
-        internal void DetachFrom(BindableObject bindable)
-        {
-            OnDetachingFrom(bindable);
-            AssociatedObject = null;
-        }
+        internal void DetachFrom(BindableObject bindable) => OnDetachingFrom(bindable);
 
         protected virtual void OnAttachedTo(BindableObject bindable) { }
         protected virtual void OnDetachingFrom(BindableObject bindable) { }
@@ -155,26 +109,15 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(TapGestureRecognizer), null);
         public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(TapGestureRecognizer), null);
-        public static readonly BindableProperty NumberOfTapsRequiredProperty = BindableProperty.Create(nameof(NumberOfTapsRequired), typeof(int), typeof(TapGestureRecognizer), 1);
 
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-        public int NumberOfTapsRequired { get => (int)GetValue(NumberOfTapsRequiredProperty); set => SetValue(NumberOfTapsRequiredProperty, value); }
 
-        public event EventHandler Tapped;
-
-        /// <summary>Performs a tap (what the finger does): runs Command and raises Tapped.</summary>
-        public void SendTapped(View sender)
+        /// <summary>Performs a tap (what the finger does): runs Command.</summary>
+        public void SendTapped()
         {
             var p = CommandParameter;
             if (Command != null && Command.CanExecute(p)) Command.Execute(p);
-            Tapped?.Invoke(sender, new TappedEventArgs(p));
         }
-    }
-
-    public class TappedEventArgs : EventArgs
-    {
-        public TappedEventArgs(object parameter) => Parameter = parameter;
-        public object Parameter { get; }
     }
 }
