@@ -14,7 +14,7 @@ namespace MelbeNor.Helpers
     {
         static readonly HttpClient client = new HttpClient();
 
-        static string BaseUrl => Environment.GetEnvironmentVariable("CAMPCLUB_API_URL") ?? "https://www.campclub-api.example/api/mobile/";
+        public static string BaseUrl => Environment.GetEnvironmentVariable("CAMPCLUB_API_URL") ?? "https://www.campclub-api.example/api/mobile/";
 
         static string DirectionsUrl => Environment.GetEnvironmentVariable("DIRECTIONS_API_URL") ?? "https://maps.googleapis.com/maps/api/directions/json";
 

@@ -44,17 +44,6 @@ namespace MelbeNor.ViewModels
             }
         }
 
-        private bool _IsErrorMessageVisible;
-        public bool IsErrorMessageVisible
-        {
-            get { return _IsErrorMessageVisible; }
-            set
-            {
-                _IsErrorMessageVisible = value;
-                OnPropertyChanged(nameof(IsErrorMessageVisible));
-            }
-        }
-
         private bool _IsActivateViewVisible = true;
         public bool IsActivateViewVisible
         {
@@ -109,7 +98,7 @@ namespace MelbeNor.ViewModels
                 return;
 
             ErrorMessage = "";
-            IsErrorMessageVisible = false;
+            _Page.FindByName<Label>("lblError").IsVisible = false;
 
             LocateMemberResponse member;
 
@@ -157,7 +146,7 @@ namespace MelbeNor.ViewModels
         private void ShowError(string message)
         {
             ErrorMessage = message;
-            IsErrorMessageVisible = true;
+            _Page.FindByName<Label>("lblError").IsVisible = true;
         }
     }
 }

@@ -144,8 +144,7 @@ namespace MelbeNor.ViewModels
 
             SearchAreaCommand = new Command(async () =>
             {
-                Position center = Map.VisibleRegion != null ? Map.VisibleRegion.Center : new Position(Location.Latitude, Location.Longitude);
-                await Search(center);
+                await (Map.VisibleRegion != null ? Search(Map.VisibleRegion.Center) : InitializeAsync());
             });
 
             Initialization = InitializeAsync();

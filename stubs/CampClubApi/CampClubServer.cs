@@ -72,6 +72,10 @@ namespace CampClubApi
             api.MapGet("members/{id:int}", (int id) => Do(() => s.GetMember(id)));
             api.MapGet("members/{id:int}/orders", (int id) => Do(() => Store.Of(s.Orders, id)));
             api.MapGet("members/{id:int}/commissions", (int id) => Do(() => Store.Of(s.Commissions, id)));
+            // The member card image: the stand-in draws no card, a member's card is a blank 1×1 placeholder PNG.
+            api.MapGet("idcard/{idNumber:int}", (int idNumber) => s.Members.Exists(m => m.IdNumber == idNumber)
+                ? Results.Bytes(Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg=="), "image/png")
+                : Results.NotFound());
             api.MapGet("members/{id:int}/accountupdates", (int id) => Do(() => s.AccountUpdatesOf(id)));
             api.MapPost("accountupdates", async (HttpRequest r) =>
             {

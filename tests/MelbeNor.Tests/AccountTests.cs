@@ -1,3 +1,5 @@
+using System;
+using System.Net.Http;
 using Xamarin.Forms;
 using Xunit;
 
@@ -108,7 +110,7 @@ namespace MelbeNor.Tests
             Assert.Contains("R-100412", LogIn("rob.hale@example.com", "Sunset9$"));
 
             foreach (var (card, message) in new[] { ("7020100234", "A login already exists for this account."), ("0000000000", NotFound) })
-                Assert.Contains(message, Do("link https://www.campclub.example/activate/" + card, "type txtEmailAddress x@example.com",
+                Assert.Contains(message, Do("link https://www.campclub.example/activate/" + card, "done txtMagstripId", "type txtEmailAddress x@example.com",
                     "type txtPassword Sunset9$", "type txtConfirmPassword Sunset9$", "tap Activate"));
         }
 
@@ -217,8 +219,10 @@ namespace MelbeNor.Tests
         {
             Start(tablet);
             LogIn();
-            Assert.Contains("Image https://www.campclub-api.example/api/mobile/idcard/100234", Do("tap View Member Card"));
+            var card = Environment.GetEnvironmentVariable("CAMPCLUB_API_URL") + "idcard/100234";
+            Assert.Contains("Image " + card, Do("tap View Member Card"));
             Assert.Equal(page, Shown);
+            Assert.Equal("image/png", new HttpClient().GetAsync(card).Result.Content.Headers.ContentType.MediaType);
             Do("back", "tap Logout", "answer Yes");
             Assert.DoesNotContain("[View Member Card]", LogIn(Pat, PatPassword));
         }

@@ -83,6 +83,9 @@ namespace MelbeNor.Tests
             var login = Do("menu My Account");
             Assert.Contains("== Login ==", login);
             Assert.Contains(Unavailable, login);
+
+            Start(tablet: true);
+            Assert.Contains("#4: Padre Island Dunes Camp", Do("type Search campgrounds Texas", "tap Search"));
         }
 
         [Fact]

@@ -46,6 +46,8 @@ namespace MelbeNor.Tests
             var screen = Do("tap Find Parks Nearby");
             Assert.Contains("Your location services are disabled.", screen);
             Assert.Contains("Opened: settings", Do("tap Go to Settings"));
+            Assert.Contains("Your location services are disabled.", Do("tap Map", "tap Search Area"));
+            Assert.Contains("Pin: Palm Hammock RV Resort", Do("location 28.5383 -81.3792", "tap List", "tap Map", "tap Search Area"));
             Assert.Contains("No campgrounds found", Do("location 45 -70", "menu Find Parks Nearby"));
 
             Do("menu Offline Data Settings", "tap Update Offline Data", "check Offline Mode");

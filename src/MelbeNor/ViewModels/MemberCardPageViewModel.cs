@@ -1,3 +1,4 @@
+using MelbeNor.Helpers;
 using MelbeNor.Views;
 using Xamarin.Forms;
 
@@ -27,7 +28,7 @@ namespace MelbeNor.ViewModels
                 return;
             }
 
-            CardImageSource = "https://www.campclub-api.example/api/mobile/idcard/" + idNumber;
+            CardImageSource = DataAccess.BaseUrl + "idcard/" + idNumber;
         }
     }
 }
