@@ -103,6 +103,8 @@ namespace Host
 
         string Run(string verb, string arg)
         {
+            if (Alert != null && !new[] { "answer", "show", "wait", "network", "location", "quit" }.Contains(verb))
+                return $"a dialog is open: answer {Buttons(Alert)}";
             switch (verb)
             {
                 case "show":
@@ -150,7 +152,6 @@ namespace Host
 
         string Tap(string target)
         {
-            if (Alert != null) return $"a dialog is open: answer {Buttons(Alert)}";
             var nodes = Nodes().ToList();
             if (target.StartsWith("#") && target.IndexOf(' ') > 1 && int.TryParse(target.Substring(1, target.IndexOf(' ') - 1), out int row))
             {
@@ -165,7 +166,8 @@ namespace Host
             }
             foreach (bool ignoreCase in new[] { false, true })
                 foreach (var n in nodes.Where(n => Same(NameOf(n.E), target, ignoreCase) || Same(TextOf(n.E), target, ignoreCase)))
-                    if (TapAt(n)) return null;
+                    if (Disabled(n.E)) return $"'{target}' is disabled";
+                    else if (TapAt(n)) return null;
             return $"nothing to tap named '{target}'";
         }
 
@@ -229,6 +231,7 @@ namespace Host
         {
             var (input, text) = Split(arg, name => Named(Inputs(), name, Placeholder) ?? ByLabel(Nodes().ToList(), name, IsInput));
             if (input == null) return $"no input field for '{arg}'";
+            if (Disabled(input)) return $"'{NameOf(input) ?? Placeholder(input)}' is disabled";
             Prop(input, "Text").SetValue(input, text.Replace("\\n", "\n"));
             return null;
         }
@@ -250,6 +253,7 @@ namespace Host
             var pickers = Nodes().Select(n => n.E).OfType<Picker>().ToList();
             var (picker, text) = Split(arg, name => Named(pickers, name, p => p.Title));
             if (picker == null) return $"no picker for '{arg}'";
+            if (Disabled(picker)) return $"'{NameOf(picker) ?? picker.Title}' is disabled";
             int i = picker.Items.IndexOf(text);
             if (i < 0) i = picker.Items.ToList().FindIndex(x => Same(x, text, true));
             if (i < 0) return $"'{text}' is not in {NameOf(picker) ?? picker.Title}: {string.Join(", ", picker.Items)}";
@@ -263,6 +267,7 @@ namespace Host
             bool IsToggle(Element e) => e is CheckBox || e is Switch || e is RadioButton;
             var toggle = Named(nodes.Select(n => n.E).Where(IsToggle), arg);
             toggle ??= ByLabel(nodes, arg, IsToggle);
+            if (Disabled(toggle)) return $"'{arg}' is disabled";
             switch (toggle)
             {
                 case CheckBox c: c.IsChecked = !c.IsChecked; return null;
@@ -302,6 +307,7 @@ namespace Host
             var lists = Nodes().Select(n => n.E).OfType<ItemsViewBase>().ToList();
             var list = name.Length == 0 ? lists.FirstOrDefault() : Named(lists, name);
             if (list == null) return name.Length == 0 ? "no list on this screen" : $"no list '{name}'";
+            if (Disabled(list)) return "the list is disabled";
             if (index < 0 || index >= list.Items.Count) return $"no row {index} (the list has {list.Items.Count})";
             if (list is ListView lv) lv.NotifyRowTapped(index);
             else return "this list does not select (tap something in the row instead)";
@@ -339,12 +345,6 @@ namespace Host
 
         string Back()
         {
-            var item = Overlay.Open.LastOrDefault();
-            if (item != null)
-            {
-                item.Close(item.Buttons.LastOrDefault());
-                return null;
-            }
             var top = TopModal ?? App?.MainPage;
             if (top == null) return "no page";
             if (!top.SendBackButtonPressed()) _messages.Add("(back on the first page: the app would close)");

@@ -111,6 +111,10 @@ namespace Host
             return text ?? ImageOf(e)?.ToString();
         }
 
+        /// <summary>A disabled control: shown as such, and the finger can't use it.</summary>
+        static bool Disabled(Element e) => e is VisualElement { IsEnabled: false };
+        static string Shown(Element e) => Disabled(e) ? " (disabled)" : "";
+
         static string Clean(string s) => Regex.Replace(s ?? "", @"\s+", " ").Trim();
 
         static string Buttons(OverlayItem item) => string.Join(" ", item.Buttons.Select(b => $"[{b}]"));
@@ -171,19 +175,19 @@ namespace Host
             switch (e)
             {
                 case Button b:
-                    lines.Add($"[{Clean(b.Text)}]" + (b.IsEnabled ? "" : " (disabled)"));
+                    lines.Add($"[{Clean(b.Text)}]" + Shown(b));
                     return;
                 case Picker p:
-                    lines.Add($"{Label(name, p.Title)} = {(p.SelectedItem == null ? "" : p.GetDisplayText(p.SelectedItem))}");
+                    lines.Add($"{Label(name, p.Title)} = {(p.SelectedItem == null ? "" : p.GetDisplayText(p.SelectedItem))}" + Shown(p));
                     return;
                 case CheckBox c:
-                    lines.Add((c.IsChecked ? "[x] " : "[ ] ") + name);
+                    lines.Add((c.IsChecked ? "[x] " : "[ ] ") + name + Shown(c));
                     return;
                 case Switch s:
-                    lines.Add((s.IsToggled ? "<on> " : "<off> ") + name);
+                    lines.Add((s.IsToggled ? "<on> " : "<off> ") + name + Shown(s));
                     return;
                 case RadioButton r:
-                    lines.Add(r.IsChecked ? "(o)" : "( )");
+                    lines.Add((r.IsChecked ? "(o)" : "( )") + Shown(r));
                     return;
                 case ActivityIndicator a:
                     if (a.IsRunning) lines.Add("(loading…)");
@@ -207,7 +211,7 @@ namespace Host
             {
                 var text = StringProperty(e, "Text") ?? "";
                 if (Prop(e, "IsPassword")?.GetValue(e) is true) text = new string('*', text.Length);
-                lines.Add($"{Label(name, Placeholder(e))} = {text}");
+                lines.Add($"{Label(name, Placeholder(e))} = {text}" + Shown(e));
                 return;
             }
             if (e is StackLayout sl && sl.Orientation == StackOrientation.Horizontal)
