@@ -1,8 +1,8 @@
 using MelbeNor.Helpers;
 using MelbeNor.Models;
 using MelbeNor.Views;
+using System;
 using System.ComponentModel.DataAnnotations;
-using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
@@ -106,7 +106,7 @@ namespace MelbeNor.ViewModels
             {
                 member = await da.GetMemberByMagstripId(MagstripId);
             }
-            catch (HttpRequestException)
+            catch (Exception)
             {
                 member = null;
             }
@@ -131,7 +131,16 @@ namespace MelbeNor.ViewModels
                 return;
             }
 
-            RegisterResponse response = await da.RegisterAccount(new RegisterAccountPayload { IdNumber = member.IdNumber, Email = EmailAddress, Password = Password });
+            RegisterResponse response;
+
+            try
+            {
+                response = await da.RegisterAccount(new RegisterAccountPayload { IdNumber = member.IdNumber, Email = EmailAddress, Password = Password });
+            }
+            catch (Exception)
+            {
+                response = new RegisterResponse();
+            }
 
             if (response.Success)
             {

@@ -176,6 +176,7 @@ namespace MelbeNor.ViewModels
 
                 if (value != null)
                 {
+                    SelectedState = null;
                     _ = LoadStates(value.Id);
                 }
             }

@@ -2,6 +2,7 @@ using MelbeNor.Helpers;
 using MelbeNor.Models;
 using MelbeNor.Views;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.CommunityToolkit.UI.Views;
@@ -426,7 +427,7 @@ namespace MelbeNor.ViewModels
 
                 if (Campground.Latitude != "" && !OfflineMode )
                 {
-                    var mapPosition = new Position(double.Parse(Campground.Latitude), double.Parse(Campground.Longitude));
+                    var mapPosition = new Position(double.Parse(Campground.Latitude, CultureInfo.InvariantCulture), double.Parse(Campground.Longitude, CultureInfo.InvariantCulture));
                     var mapSpan = new MapSpan(mapPosition, 0.01, 0.01);
 
                     Pin pin = new Pin

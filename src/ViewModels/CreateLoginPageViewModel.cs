@@ -1,6 +1,7 @@
 using MelbeNor.Helpers;
 using MelbeNor.Models;
 using MelbeNor.Views;
+using System;
 using System.ComponentModel.DataAnnotations;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -101,7 +102,16 @@ namespace MelbeNor.ViewModels
             if (IsErrorMessageVisible)
                 return;
 
-            RegisterResponse response = await da.RegisterAccount(new RegisterAccountPayload { IdNumber = IdNumber, Email = EmailAddress, Password = Password });
+            RegisterResponse response;
+
+            try
+            {
+                response = await da.RegisterAccount(new RegisterAccountPayload { IdNumber = IdNumber, Email = EmailAddress, Password = Password });
+            }
+            catch (Exception)
+            {
+                response = new RegisterResponse();
+            }
 
             if (response.Success)
             {

@@ -1,6 +1,7 @@
 using MelbeNor.Helpers;
 using MelbeNor.Models;
 using MelbeNor.Views;
+using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.CommunityToolkit.UI.Views;
@@ -70,16 +71,23 @@ namespace MelbeNor.ViewModels
 
         private async Task InitializeAsync()
         {
-            UserAccount userAccount = await new LoginDatabase().GetUserAccountAsync();
-
-            if (userAccount == null || !userAccount.IsLoggedIn)
+            try
             {
-                CurrentLoadingState = LayoutState.Empty;
-                return;
-            }
+                UserAccount userAccount = await new LoginDatabase().GetUserAccountAsync();
 
-            TripRoutes = await da.GetTripRoutes(userAccount.LoginId);
-            CurrentLoadingState = TripRoutes.Count > 0 ? LayoutState.Success : LayoutState.Empty;
+                if (userAccount == null || !userAccount.IsLoggedIn)
+                {
+                    CurrentLoadingState = LayoutState.Empty;
+                    return;
+                }
+
+                TripRoutes = await da.GetTripRoutes(userAccount.LoginId);
+                CurrentLoadingState = TripRoutes.Count > 0 ? LayoutState.Success : LayoutState.Empty;
+            }
+            catch (Exception)
+            {
+                CurrentLoadingState = LayoutState.Error;
+            }
         }
     }
 }

@@ -190,6 +190,8 @@ namespace MelbeNor.Tests
             Assert.Contains("You have a pending address update.", screen);
             Assert.DoesNotContain("You have a pending contact update.", screen);
             Assert.Contains("#0: Update Type | Address | Submitted", Do("tap Account Updates"));
+            Assert.Contains("#1: Update Type | Address | Submitted | " + DateTime.Today.ToString("M/d/yyyy"),
+                Do("back", "tap btnEditAddress", "pick ddlCountry Canada", "tap btnSaveAddress", "tap Account Updates"));
         }
 
         [Fact]

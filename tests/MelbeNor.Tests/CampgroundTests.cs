@@ -1,9 +1,12 @@
 using MelbeNor.Helpers;
 using MelbeNor.Models;
+using MelbeNor.ViewModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using Xamarin.Forms;
 using Xunit;
 
 namespace MelbeNor.Tests
@@ -85,6 +88,14 @@ namespace MelbeNor.Tests
             Assert.DoesNotContain("[View Account]", home);
             Assert.DoesNotContain("[Login]", home);
             Assert.Contains("Opened: uri https://www.trailwise.example/members/join?spc=8b1d4e6f-2a3c-4b5d-8e7f-9a0b1c2d3e4f", Do("tap Renew Now"));
+
+            var login = new LoginDatabase();
+            var account = login.GetUserAccountAsync().Result;
+            account.IdNumber = 100999;
+            login.SaveUserAccountAsync(account).Wait();
+            home = Do("menu Home");
+            Assert.Contains("[Join Now]", home);
+            Assert.DoesNotContain("Your membership has expired.", home);
         }
 
         [Fact]
@@ -192,7 +203,19 @@ namespace MelbeNor.Tests
         public void CampgroundDetailsOrTheErrorStateForAnUnknownId()
         {
             Start();
-            var c = Do("tap Palm Hammock RV Resort");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            string c;
+            try
+            {
+                c = Do("tap Palm Hammock RV Resort");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            var details = (CampgroundPageViewModel)((NavigationPage)((FlyoutPage)Phone.App.MainPage).Detail).CurrentPage.BindingContext;
+            Assert.Equal(28.2919, details.Map.VisibleRegion.Center.Latitude);
             foreach (var text in new[] { "2950 Old Lake Wilson Rd Kissimmee, FL 34747", "$58 - $74", "$29 - $37", "[(407) 555-0142]", "[(800) 555-0142]",
                                          "Camp Store", "Shaded resort 12 miles", "View 3 photos", "Pin: Palm Hammock RV Resort" })
                 Assert.Contains(text, c);

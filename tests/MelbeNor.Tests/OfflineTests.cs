@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -94,6 +95,8 @@ namespace MelbeNor.Tests
             Start();
             LogIn();
             GoOffline();
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CampgroundDatabase.db3")))
+                db.Execute("update DBCampground set StrAmenities = '' where IdNumber = 10302");
             var details = Do("menu Campgrounds", "select 0", "select 0", "select 2");
             Assert.Contains("Bluff-top sites with a stairway down to the beach.", details);
             Assert.Contains("Ocean-view yurts for 4, $130/night.", details);

@@ -465,7 +465,7 @@ namespace MelbeNor.ViewModels
                         IsExpiredMemberCardVisible = false;
                         IsFavoritesVisible = false;
                     }
-                    if (m.ExpirationDate > DateTime.Today)
+                    if (m.Account != null && m.ExpirationDate > DateTime.Today)
                     {
                         IsMemberCardVisible = true;
                         IsLoginFrameVisible = false;
@@ -473,7 +473,7 @@ namespace MelbeNor.ViewModels
                         IsExpiredMemberCardVisible = false;
                         
                     }
-                    else
+                    else if (m.Account != null)
                     {
                         IsLoginFrameVisible = false;
                         IsJoinCardVisible = false;

@@ -215,7 +215,10 @@ namespace MelbeNor.ViewModels
 
         private async void GetStatesByCountryId(int countryId)
         {
-            States = await da.GetStatesForCountryId(countryId);
+            var states = await da.GetStatesForCountryId(countryId);
+            if (SelectedCountry.Id != countryId)
+                return;
+            States = states;
             IsStatesEnabled = true;
         }
 

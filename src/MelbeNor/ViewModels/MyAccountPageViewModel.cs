@@ -552,7 +552,7 @@ namespace MelbeNor.ViewModels
             set
             {
                 _SelectedCountry = value;
-                GetStatesByCountryId(_SelectedCountry.Id);
+                GetStatesByCountryId(_SelectedCountry?.Id ?? 0);
                 OnPropertyChanged("SelectedCountry");
             }
         }
@@ -1221,8 +1221,8 @@ namespace MelbeNor.ViewModels
                 Street1 = StreetOne.EmptyIfNull(),
                 Street2 = StreetTwo.EmptyIfNull(),
                 City = City.EmptyIfNull(),
-                StateId = SelectedState.Id,
-                CountryId = SelectedCountry.Id,
+                StateId = SelectedState?.Id ?? 0,
+                CountryId = SelectedCountry?.Id ?? 0,
                 Zipcode = Zipcode.EmptyIfNull()
             };
             return payload;

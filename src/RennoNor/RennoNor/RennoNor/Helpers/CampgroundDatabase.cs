@@ -403,7 +403,7 @@ namespace MelbeNor.Helpers
 			var amenities = await GetAmenities();
 
 			campground.Amenities = new List<Amenity>();
-			List<string> amenityIds = result.StrAmenities.Split(',').ToList();
+			List<string> amenityIds = result.StrAmenities.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 			foreach (var id in amenityIds)
 			{
 				Amenity campgroundAmenity = new Amenity();
