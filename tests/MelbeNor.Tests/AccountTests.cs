@@ -1,6 +1,5 @@
 using System;
 using System.Net.Http;
-using Xamarin.Forms;
 using Xunit;
 
 namespace MelbeNor.Tests
@@ -16,7 +15,7 @@ namespace MelbeNor.Tests
         const string Failed = "Login failed, please check your email and password and try again.";
         const string NotFound = "Unable to locate your account, please try again.";
 
-        string Shown => ((NavigationPage)((FlyoutPage)Phone.App.MainPage).Detail).CurrentPage.GetType().Name;
+        string Shown => CurrentPage.GetType().Name;
 
         string Locate(string type, string id, string first, string last, string state) =>
             Do("pick ddlMembershipType " + type, "type txtIdNumber " + id, "type txtFirstName " + first, "type txtLastName " + last,

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Xamarin.Forms;
 using Xunit;
 
 namespace MelbeNor.Tests
@@ -214,7 +213,7 @@ namespace MelbeNor.Tests
             {
                 CultureInfo.CurrentCulture = culture;
             }
-            var details = (CampgroundPageViewModel)((NavigationPage)((FlyoutPage)Phone.App.MainPage).Detail).CurrentPage.BindingContext;
+            var details = (CampgroundPageViewModel)CurrentPage.BindingContext;
             Assert.Equal(28.2919, details.Map.VisibleRegion.Center.Latitude);
             foreach (var text in new[] { "2950 Old Lake Wilson Rd Kissimmee, FL 34747", "$58 - $74", "$29 - $37", "[(407) 555-0142]", "[(800) 555-0142]",
                                          "Camp Store", "Shaded resort 12 miles", "View 3 photos", "Pin: Palm Hammock RV Resort" })

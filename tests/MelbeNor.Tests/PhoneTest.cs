@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Xamarin.Essentials;
+using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -57,6 +58,9 @@ namespace MelbeNor.Tests
             }
             return screen;
         }
+
+        /// <summary>The page the flyout's detail shows.</summary>
+        protected Page CurrentPage => ((NavigationPage)((FlyoutPage)Phone.App.MainPage).Detail).CurrentPage;
 
         /// <summary>Logs in from the flyout's My Account; the screen after the login.</summary>
         protected string LogIn(string email = "dan.reyes@example.com", string password = "Campfire1!") =>
