@@ -13,7 +13,7 @@ namespace MelbeNor.Views
         {
             InitializeComponent();
             BindingContext = new RentalAccommodationsPageViewModel(Navigation, this);
-            lvCampgrounds.ItemTemplate = new DataTemplate(new ap().LoadDataTemplate);
+            lvCampgrounds.ItemTemplate = new DataTemplate(new CampgroundItemTemplate().LoadDataTemplate);
         }
 
         protected override bool OnBackButtonPressed()

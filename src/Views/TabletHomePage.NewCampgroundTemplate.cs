@@ -14,7 +14,7 @@ namespace MelbeNor.Views
 {
 	public partial class TabletHomePage : ContentPage
 	{
-		private sealed partial class ba
+		private sealed partial class NewCampgroundTemplate
 {
 internal object[] parentValues;
 

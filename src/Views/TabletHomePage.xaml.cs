@@ -14,7 +14,7 @@ namespace MelbeNor.Views
             BindingContext = new HomePageViewModel(Navigation, this);
             cvHomeCards.ItemTemplate = new DataTemplate(LoadHomeCardTemplate);
             cvFeaturedLocations.ItemTemplate = CreateFeaturedLocationTemplate();
-            cvNewCampgrounds.ItemTemplate = new DataTemplate(new ba { parentValues = new object[] { this } }.LoadDataTemplate);
+            cvNewCampgrounds.ItemTemplate = new DataTemplate(new NewCampgroundTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
         }
     }
 }

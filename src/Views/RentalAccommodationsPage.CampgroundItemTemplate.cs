@@ -5,7 +5,7 @@ namespace MelbeNor.Views
 {
     public partial class RentalAccommodationsPage : ContentPage
     {
-        private sealed partial class ap
+        private sealed partial class CampgroundItemTemplate
         {
             internal object LoadDataTemplate()
             {
