@@ -30,7 +30,7 @@ namespace MelbeNor.Views
                 HomePage page = parentValues.OfType<HomePage>().FirstOrDefault();
                 var tapGesture = new TapGestureRecognizer();
                 tapGesture.SetBinding(TapGestureRecognizer.CommandProperty,
-                    new Binding("BindingContext.FeaturedLocationTappedCommand", source: page?.FindByName("cvFeaturedLocations2")));
+                    new Binding("BindingContext.FeaturedLocationTappedCommand", source: page?.FindByName("cvFeaturedLocations")));
                 tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("NavigatePage"));
                 cardFrame.GestureRecognizers.Add(tapGesture);
 
@@ -42,8 +42,8 @@ namespace MelbeNor.Views
                 };
                 image.SetBinding(CachedImage.SourceProperty, new Binding("ImageSource"));
                 relativeLayout.Children.Add(image,
-                    widthConstraint: Constraint.RelativeToParent(parent => parent.Width * 1d),
-                    heightConstraint: Constraint.RelativeToParent(parent => parent.Height * 1d));
+                    widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
+                    heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
 
                 var gradientBrush = new LinearGradientBrush
                 {
@@ -62,8 +62,8 @@ namespace MelbeNor.Views
                     Background = gradientBrush
                 };
                 relativeLayout.Children.Add(overlayFrame,
-                    widthConstraint: Constraint.RelativeToParent(parent => parent.Width * 1d),
-                    heightConstraint: Constraint.RelativeToParent(parent => parent.Height * 1d));
+                    widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
+                    heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
 
                 var textLayout = new StackLayout
                 {
@@ -91,8 +91,8 @@ namespace MelbeNor.Views
                 textLayout.Children.Add(descriptionLabel);
 
                 relativeLayout.Children.Add(textLayout,
-                    widthConstraint: Constraint.RelativeToParent(parent => parent.Width * 1d),
-                    heightConstraint: Constraint.RelativeToParent(parent => parent.Height * 1d));
+                    widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
+                    heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
 
                 cardFrame.Content = relativeLayout;
                 parentView.Children.Add(cardFrame);

@@ -10,7 +10,7 @@ namespace MelbeNor.Views
         {
             InitializeComponent();
             BindingContext = new HomePageViewModel(Navigation, this);
-            cvFeaturedLocations2.ItemTemplate = new DataTemplate(new FeaturedLocationTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
+            cvFeaturedLocations.ItemTemplate = new DataTemplate(new FeaturedLocationTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
 
             var newCampgroundDataTemplate = new DataTemplate(() =>
             {
@@ -54,8 +54,8 @@ namespace MelbeNor.Views
                 
 
                 LinearGradientBrush b = new LinearGradientBrush();
-                b.StartPoint = new PointTypeConverter().ConvertFromInvariantString("0,0") as Point? ?? new Point();
-                b.EndPoint = new PointTypeConverter().ConvertFromInvariantString("0,1") as Point? ?? new Point();
+                b.StartPoint = new Point(0, 0);
+                b.EndPoint = new Point(0, 1);
                 GradientStop stop1 = new GradientStop();
                 stop1.Color = Color.Transparent;
                 stop1.Offset = 0.1F;
@@ -82,8 +82,8 @@ namespace MelbeNor.Views
                     Padding = new Thickness(0, 0, 0, 10),
                 };
 
-                campgroundDetails.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("*") as GridLength? ?? new GridLength() });
-                campgroundDetails.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLengthTypeConverter().ConvertFromInvariantString("Auto") as GridLength? ?? new GridLength() });
+                campgroundDetails.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                campgroundDetails.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
                 var campgroundNameLabel = new Label()
                 {

@@ -37,18 +37,18 @@ internal object LoadDataTemplate() {
 
 				#region Image
 				var relativeLayout = new RelativeLayout ();
-				var imgProduct = new CachedImage {
+				var imgCampground = new CachedImage {
 					Aspect = Aspect.AspectFill };
-				imgProduct.SetBinding (CachedImage.SourceProperty, new Binding ("Photo"));
-				imgProduct.SetValue (RelativeLayout.WidthConstraintProperty, Constraint.RelativeToParent (parent => parent.Width * 1));
-				imgProduct.SetValue (RelativeLayout.HeightConstraintProperty, Constraint.RelativeToParent (parent => parent.Height * 1));
-				relativeLayout.Children.Add (imgProduct);
+				imgCampground.SetBinding (CachedImage.SourceProperty, new Binding ("Photo"));
+				imgCampground.SetValue (RelativeLayout.WidthConstraintProperty, Constraint.RelativeToParent (parent => parent.Width));
+				imgCampground.SetValue (RelativeLayout.HeightConstraintProperty, Constraint.RelativeToParent (parent => parent.Height));
+				relativeLayout.Children.Add (imgCampground);
 				#endregion
 
 				var imgLabelFrame = new CustomFrame () { HasShadow = false,
 					CornerRadius = 5 };
-                imgLabelFrame.SetValue(RelativeLayout.WidthConstraintProperty, Constraint.RelativeToParent(parent => parent.Width * 1));
-				imgLabelFrame.SetValue (RelativeLayout.HeightConstraintProperty, Constraint.RelativeToParent (parent => parent.Height * 1));
+                imgLabelFrame.SetValue(RelativeLayout.WidthConstraintProperty, Constraint.RelativeToParent(parent => parent.Width));
+				imgLabelFrame.SetValue (RelativeLayout.HeightConstraintProperty, Constraint.RelativeToParent (parent => parent.Height));
 				imgLabelFrame.BackgroundColor = Color.Transparent;
 
 				var gradientBrush = new LinearGradientBrush () {
@@ -72,8 +72,8 @@ internal object LoadDataTemplate() {
 				relativeLayout.Children.Add (imgLabelFrame);
 
 				var imglabelStack = new StackLayout ();
-				imglabelStack.SetValue (RelativeLayout.HeightConstraintProperty, Constraint.RelativeToParent (parent => parent.Height * 1));
-				imglabelStack.SetValue (RelativeLayout.WidthConstraintProperty, Constraint.RelativeToParent (parent => parent.Width * 1));
+				imglabelStack.SetValue (RelativeLayout.HeightConstraintProperty, Constraint.RelativeToParent (parent => parent.Height));
+				imglabelStack.SetValue (RelativeLayout.WidthConstraintProperty, Constraint.RelativeToParent (parent => parent.Width));
 
 				var name = new ColumnDefinition() { Width = GridLength.Star };
                 var priceFrame = new ColumnDefinition() {
@@ -88,28 +88,28 @@ internal object LoadDataTemplate() {
 					}
 				};
 
-				var phoneStack = new StackLayout () {
+				var campgroundStack = new StackLayout () {
 					Margin = new Thickness (10, 0, 0, 0)
 				};
-				Grid.SetRow (phoneStack, 0);
-				Grid.SetColumn (phoneStack, 0);
+				Grid.SetRow (campgroundStack, 0);
+				Grid.SetColumn (campgroundStack, 0);
 
-				var lblPhone = new Label () {
+				var lblCampground = new Label () {
 					TextColor = Color.White,
 					FontSize = 16,
 					FontAttributes = FontAttributes.Bold
 				};
-				lblPhone.SetBinding (Label.TextProperty, new Binding ("Campground"));
-				phoneStack.Children.Add (lblPhone);
+				lblCampground.SetBinding (Label.TextProperty, new Binding ("Campground"));
+				campgroundStack.Children.Add (lblCampground);
 
 				var lblLocation = new Label () {
 					TextColor = Color.White,
 					FontSize = 14
 				};
 				lblLocation.SetBinding (Label.TextProperty, new Binding ("Location"));
-				phoneStack.Children.Add (lblLocation);
+				campgroundStack.Children.Add (lblLocation);
 
-				titleGrid.Children.Add (phoneStack);
+				titleGrid.Children.Add (campgroundStack);
 
 				var priceStack = new Frame () {
 					CornerRadius = 5,
