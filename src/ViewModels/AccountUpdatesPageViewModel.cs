@@ -50,7 +50,7 @@ namespace MelbeNor.ViewModels
             _Page = page;
             da = new DataAccess();
             IdNumber = idNumber;
-            _messageService = (IMessageService)DependencyService.Get<IMessageService>();
+            _messageService = DependencyService.Get<IMessageService>();
             if (!OfflineMode)
             {
                 if (IsNotConnected)

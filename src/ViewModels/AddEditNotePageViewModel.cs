@@ -57,7 +57,7 @@ namespace MelbeNor.ViewModels
             Note = note;
             da = new DataAccess();
             Navigation = navigation;
-            _messageService = (IMessageService)DependencyService.Get<IMessageService>();
+            _messageService = DependencyService.Get<IMessageService>();
 
             if (!OfflineMode)
             {
@@ -126,8 +126,7 @@ namespace MelbeNor.ViewModels
         private async Task<UserAccount> GetLoggedInUser()
         {
             var logindb = new LoginDatabase();
-            var userAccount = await logindb.GetUserAccountAsync();
-            return userAccount;
+            return await logindb.GetUserAccountAsync();
         }
         private async Task GetLocalNote()
         {

@@ -84,7 +84,7 @@ namespace MelbeNor.ViewModels
             Navigation = navigation;
             _Page = page;
             da = new DataAccess();
-            _messageService = (IMessageService)DependencyService.Get<IMessageService>();
+            _messageService = DependencyService.Get<IMessageService>();
             InOfflineMode = OfflineMode;
 
             if (!OfflineMode)
@@ -217,8 +217,7 @@ namespace MelbeNor.ViewModels
         private async Task<UserAccount> GetLoggedInUser()
         {
             var logindb = new LoginDatabase();
-            var userAccount = await logindb.GetUserAccountAsync();
-            return userAccount;
+            return await logindb.GetUserAccountAsync();
         }
     }
 }

@@ -332,8 +332,7 @@ namespace MelbeNor.ViewModels
         private async Task<UserAccount> GetLoggedInUser()
         {
             LoginDatabase database = new LoginDatabase();
-            UserAccount userAccount = await database.GetUserAccountAsync();
-            return userAccount;
+            return await database.GetUserAccountAsync();
         }
 
         public async Task InitializeAsync()

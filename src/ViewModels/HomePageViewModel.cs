@@ -400,7 +400,7 @@ namespace MelbeNor.ViewModels
 
             BrowseCampgrounds = new Command(() => 
             { 
-                Application.Current.MainPage = new MainPage(new CountriesPage()); ;
+                Application.Current.MainPage = new MainPage(new CountriesPage());
             });
 
             FavoriteTappedCommand = new Command<int>(x =>

@@ -917,11 +917,11 @@ namespace MelbeNor.ViewModels
 
         void SetupPickersData()
         {
-            var _EmailSubscribeOptions = new List<EmailSubscribeOption>();
-            _EmailSubscribeOptions.Add(new EmailSubscribeOption("Receive all emails", 0));
-            _EmailSubscribeOptions.Add(new EmailSubscribeOption("Receive renewal notices only", 1));
-            _EmailSubscribeOptions.Add(new EmailSubscribeOption("No emails", 2));
-            EmailSubscribeOptions = _EmailSubscribeOptions;
+            var options = new List<EmailSubscribeOption>();
+            options.Add(new EmailSubscribeOption("Receive all emails", 0));
+            options.Add(new EmailSubscribeOption("Receive renewal notices only", 1));
+            options.Add(new EmailSubscribeOption("No emails", 2));
+            EmailSubscribeOptions = options;
         }
 
         async Task<Member> GetMemberData()
@@ -1171,7 +1171,7 @@ namespace MelbeNor.ViewModels
 
         MemberAccountUpdatePayload BuildSaveAccountPayload()
         {
-            var payload = new MemberAccountUpdatePayload
+            return new MemberAccountUpdatePayload
             {
                 IdNumber = UserAccount.IdNumber,
                 UpdateType = "Contact",
@@ -1196,12 +1196,11 @@ namespace MelbeNor.ViewModels
                 CountryId = 0,
                 Zipcode = ""
             };
-            return payload;
         }
 
         MemberAccountUpdatePayload BuildSaveAddressPayload()
         {
-            var payload = new MemberAccountUpdatePayload {
+            return new MemberAccountUpdatePayload {
                 IdNumber = UserAccount.IdNumber,
                 UpdateType = "Address",
 
@@ -1225,7 +1224,6 @@ namespace MelbeNor.ViewModels
                 CountryId = SelectedCountry?.Id ?? 0,
                 Zipcode = Zipcode.EmptyIfNull()
             };
-            return payload;
         }
     }
 }

@@ -29,9 +29,9 @@ namespace MelbeNor.Views
         {
             if (lvCampgrounds.SelectedItem != null)
             {
-                var selectedItem = (Models.RentalAccommodation)e.SelectedItem;
+                var model = (Models.RentalAccommodation)e.SelectedItem;
 
-                if (selectedItem is Models.RentalAccommodation model)
+                if (model != null)
                 {
                     await Navigation.PushAsync(new CampgroundPage(model.IdNumber));
                     lvCampgrounds.SelectedItem = null;

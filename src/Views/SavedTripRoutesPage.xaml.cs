@@ -35,10 +35,10 @@ namespace MelbeNor.Views
         {
             if (lvSavedTripRoutes.SelectedItem != null)
             {
-                TripRoute fts = (TripRoute)e.SelectedItem;
-                if (fts != null)
+                TripRoute tripRoute = (TripRoute)e.SelectedItem;
+                if (tripRoute != null)
                 {
-                    Application.Current.MainPage = new MainPage(new TripRoutingPage(fts.TripId));
+                    Application.Current.MainPage = new MainPage(new TripRoutingPage(tripRoute.TripId));
                     lvSavedTripRoutes.SelectedItem = null;
                 }
             }
