@@ -5,7 +5,7 @@ using Xunit;
 namespace MelbeNor.Tests
 {
     /// <summary>
-    /// J1–J13: login, device data transfer, locate account and create login, activate link, forgot password, logout,
+    /// Login, device data transfer, locate account and create login, activate link, forgot password, logout,
     /// join/renew, My Account and its edits, account updates, member card, orders and commissions.
     /// Seed: dan (active, R-100234), pat (expired, no orders, commissions or updates), Robert Hale R-100412 without a login.
     /// </summary>
@@ -22,7 +22,7 @@ namespace MelbeNor.Tests
                "pick ddlCountry United States", "pick ddlState " + state, "tap Next");
 
         [Fact]
-        public void J1_LogInShowsRequiredAndWrongPasswordMessagesThenOpensMyAccount()
+        public void LogInShowsRequiredAndWrongPasswordMessagesThenOpensMyAccount()
         {
             Start();
             var screen = Do("menu My Account", "tap Login");
@@ -35,7 +35,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J1_RepeatedFailuresLockTheLoginOut()
+        public void RepeatedFailuresLockTheLoginOut()
         {
             Start();
             for (int i = 0; i < 4; i++)
@@ -48,7 +48,7 @@ namespace MelbeNor.Tests
         [Theory]
         [InlineData("Yes")]
         [InlineData("No")]
-        public void J1b_DeviceDataIsOfferedForTransferAfterLogin(string answer)
+        public void DeviceDataIsOfferedForTransferAfterLogin(string answer)
         {
             const string cg = "Pacific Bluffs Campground";
             Start();
@@ -67,7 +67,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J2_AMemberWithoutALoginCreatesOneAndLogsIn()
+        public void AMemberWithoutALoginCreatesOneAndLogsIn()
         {
             Start();
             Do("tap Register");
@@ -81,7 +81,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J2_LocateAccountRefusesFloridaTypesExistingLoginsAndUnknownMembers()
+        public void LocateAccountRefusesFloridaTypesExistingLoginsAndUnknownMembers()
         {
             Start();
             var screen = Do("menu My Account", "tap Create a login", "tap Next");
@@ -97,7 +97,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J3_AnActivateLinkOpensActivatePageThatCreatesTheLogin()
+        public void AnActivateLinkOpensActivatePageThatCreatesTheLogin()
         {
             Start();
             var screen = Do("link https://www.campclub.example/activate/7020100412");
@@ -114,7 +114,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J4_ForgotPasswordSendsTheEmailForAKnownAddressOnly()
+        public void ForgotPasswordSendsTheEmailForAKnownAddressOnly()
         {
             Start();
             Assert.Contains("Email address is required", Do("menu My Account", "tap Forgot your password?", "tap Submit"));
@@ -128,7 +128,7 @@ namespace MelbeNor.Tests
         [Theory]
         [InlineData(false, "HomePage")]
         [InlineData(true, "TabletHomePage")]
-        public void J5_LogoutAfterTheConfirmationGoesHome(bool tablet, string home)
+        public void LogoutAfterTheConfirmationGoesHome(bool tablet, string home)
         {
             Start(tablet);
             LogIn();
@@ -140,7 +140,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J6_JoinAndRenewOpenTheirAddresses()
+        public void JoinAndRenewOpenTheirAddresses()
         {
             Start();
             Assert.Contains("Opened: uri https://www.trailwise.example/members/join", Do("tap Join Now"));
@@ -150,7 +150,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J7_MyAccountShowsTheMemberAndActiveOrExpired()
+        public void MyAccountShowsTheMemberAndActiveOrExpired()
         {
             Start();
             var screen = LogIn();
@@ -164,7 +164,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J8_ContactEditCancelRestoresAndSaveLeavesAPendingUpdate()
+        public void ContactEditCancelRestoresAndSaveLeavesAPendingUpdate()
         {
             Start();
             LogIn();
@@ -176,7 +176,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J9_AddressCountryChangesTheStatesCancelRestoresAndSaveLeavesAPendingUpdate()
+        public void AddressCountryChangesTheStatesCancelRestoresAndSaveLeavesAPendingUpdate()
         {
             Start();
             LogIn();
@@ -194,7 +194,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J10_AccountUpdatesListPendingAndProcessedAndDeleteAPendingOne()
+        public void AccountUpdatesListPendingAndProcessedAndDeleteAPendingOne()
         {
             Start();
             LogIn();
@@ -216,7 +216,7 @@ namespace MelbeNor.Tests
         [Theory]
         [InlineData(false, "MemberCardPage")]
         [InlineData(true, "TabletMemberCardPage")]
-        public void J11_TheMemberCardIsOnlyForAnActiveMember(bool tablet, string page)
+        public void TheMemberCardIsOnlyForAnActiveMember(bool tablet, string page)
         {
             Start(tablet);
             LogIn();
@@ -229,7 +229,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J12_OrdersOfTheMemberOrNone()
+        public void OrdersOfTheMemberOrNone()
         {
             Start();
             LogIn();
@@ -242,7 +242,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J13_CommissionsOfTheMemberOrNone()
+        public void CommissionsOfTheMemberOrNone()
         {
             Start();
             LogIn();

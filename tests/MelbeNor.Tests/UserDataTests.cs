@@ -3,7 +3,7 @@ using Xunit;
 namespace MelbeNor.Tests
 {
     /// <summary>
-    /// J32–J37: favorites, visited campgrounds and notes; on the club server when logged in and online, on the device otherwise.
+    /// Favorites, visited campgrounds and notes; on the club server when logged in and online, on the device otherwise.
     /// Seed: dan's favorites Palm Hammock and Bayou Bend, visited Big Thicket, one note on Palm Hammock.
     /// </summary>
     public class UserDataTests : PhoneTest
@@ -13,7 +13,7 @@ namespace MelbeNor.Tests
         string OpenMissionBay() => Do("menu Campgrounds", "select 0", "select 0", "select 0");
 
         [Fact]
-        public void J32_TheToolbarIconFavoritesOnTheClubServerWhenLoggedIn()
+        public void TheToolbarIconFavoritesOnTheClubServerWhenLoggedIn()
         {
             Start();
             LogIn();
@@ -28,7 +28,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J33_FavoritesOpensAndDeletesOnTheDeviceThenOnTheClubServer()
+        public void FavoritesOpensAndDeletesOnTheDeviceThenOnTheClubServer()
         {
             Start();
             OpenMissionBay();
@@ -52,7 +52,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J34_TheVisitedButtonFollowsOnTheDevice()
+        public void TheVisitedButtonFollowsOnTheDevice()
         {
             Start();
             Assert.Contains("[Mark as Visited]", OpenMissionBay());
@@ -63,7 +63,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J35_VisitedCampgroundsOpensAndDeletesOnTheClubServer()
+        public void VisitedCampgroundsOpensAndDeletesOnTheClubServer()
         {
             Start();
             LogIn();
@@ -80,7 +80,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J36_ANoteIsAddedEditedAndDeletedOnTheDevice()
+        public void ANoteIsAddedEditedAndDeletedOnTheDevice()
         {
             Start();
             OpenMissionBay();
@@ -105,7 +105,7 @@ namespace MelbeNor.Tests
         }
 
         [Fact]
-        public void J37_MyCampgroundNotesOnTheClubServer()
+        public void MyCampgroundNotesOnTheClubServer()
         {
             Start();
             LogIn();
